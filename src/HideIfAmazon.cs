@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class HideIfAmazon : MonoBehaviour {
+	void Start () {
+		if(Amazon.isItAmazon())
+		{
+			gameObject.SetActive(false);
+		}
+	}
+}

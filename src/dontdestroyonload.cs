@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class dontdestroyonload : MonoBehaviour {
+	void Awake() {
+		DontDestroyOnLoad(transform.gameObject);
+	}
+}
