@@ -84,7 +84,8 @@ public class Config : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		
+		CheckVersion();
+		GetAbBanque();
 	}
 
 	void GetAbBanque() {

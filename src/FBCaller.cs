@@ -276,7 +276,7 @@ public class FBCaller : MonoBehaviour {
 				"FirstTimeSpender"
 				);
 
-			fb_already_spent = MyPlayerPrefs.GetInt("fb_already_spent",1);
+			MyPlayerPrefs.SetInt("fb_already_spent",1);
 		}
 	}
 }

@@ -151,6 +151,7 @@ public class HistoireGoogleFU : MonoBehaviour
 		arrImagesGains = new List<string>();
 		H = new HistoireDB();
 	    LoadTokens();
+		StartCoroutine(WaitAndLoadNextScreen(1f));
 	}
 	
 	private bool firstPhraseSession = true;

@@ -7,7 +7,7 @@ public class OSXMarketExample  : MonoBehaviour {
 
 
 	void Awake() {
-		PaymentManagerExample.init();
+		OSXPaymentManagerExample.init();
 	}
 	
 	void OnGUI() {
@@ -27,14 +27,14 @@ public class OSXMarketExample  : MonoBehaviour {
 		
 		//-------------------------
 		if(GUI.Button(new Rect(buttom_x, buttom_y, w,h), "Perfrom Buy")) {
-			PaymentManagerExample.buyItem("your.product.id1.here");
+			OSXPaymentManagerExample.buyItem("your.product.id1.here");
 		}
 	
 		
 		//-------------------------
 		int buttom2_x = buttom_x + space_h;
 		if(GUI.Button(new Rect(buttom2_x, buttom_y, w,h), "Perfrom Buy2")) {
-			PaymentManagerExample.buyItem("your.product.id2.here");
+			OSXPaymentManagerExample.buyItem("your.product.id2.here");
 		}
 		
 		

@@ -115,6 +115,8 @@ public class Wheel : MonoBehaviour
         {
             return;
         }
+        SetArrivalFromValue(gain);
+        LaunchWheel();
     }
 
     void LaunchWheel()

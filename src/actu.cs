@@ -19,6 +19,7 @@ public class Actu : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
+		GetActu();
 	}
 	
 	void GetActu(){

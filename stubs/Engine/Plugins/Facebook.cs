@@ -1,0 +1,217 @@
+// Stand-in for the Facebook SDK for Unity: init, log in as the device's local user, log out, dialogs and app events, each printed.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using Facebook.MiniJSON;
+using UnityEngine;
+
+namespace Facebook.Unity
+{
+	public delegate void InitDelegate();
+	public delegate void HideUnityDelegate(bool isUnityShown);
+	public delegate void FacebookDelegate<T>(T result) where T : IResult;
+
+	public interface IResult
+	{
+		string RawResult { get; }
+		string Error { get; }
+		bool Cancelled { get; }
+	}
+	public interface ILoginResult : IResult { AccessToken AccessToken { get; } }
+	public interface IAppRequestResult : IResult { string RequestID { get; } }
+	public interface IShareResult : IResult { string PostId { get; } }
+	public interface IAppInviteResult : IResult { }
+	public interface IAppLinkResult : IResult { string Url { get; } }
+
+	class Result : ILoginResult, IAppRequestResult, IShareResult, IAppInviteResult, IAppLinkResult
+	{
+		public string RawResult { get; set; }
+		public string Error { get; set; }
+		public bool Cancelled { get; set; }
+		public AccessToken AccessToken { get; set; }
+		public string RequestID { get; set; }
+		public string PostId { get; set; }
+		public string Url { get; set; }
+		public override string ToString() { return RawResult; }
+
+		/// A result whose raw form is the JSON of the given fields.
+		internal static Result Of(Dictionary<string, object> fields)
+		{
+			Result r = new Result { RawResult = Json.Serialize(fields) };
+			object v;
+			if (fields.TryGetValue("error", out v)) r.Error = (string)v;
+			if (fields.TryGetValue("cancelled", out v)) r.Cancelled = (bool)v;
+			return r;
+		}
+	}
+
+	public class AccessToken
+	{
+		public static AccessToken CurrentAccessToken { get; internal set; }
+		public string UserId { get; private set; }
+		public string TokenString { get; private set; }
+		public IEnumerable<string> Permissions { get; private set; }
+		internal AccessToken(string userId, IEnumerable<string> permissions)
+		{
+			UserId = userId;
+			Permissions = permissions == null ? new List<string>() : permissions.ToList();
+			TokenString = "token-" + userId;
+		}
+	}
+
+	public static class FB
+	{
+		public static bool IsInitialized { get; private set; }
+		public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
+		static int requests, posts;
+
+		public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null)
+		{
+			IsInitialized = true;
+			Device.Print("facebook", "initialised");
+			if (onInitComplete != null) onInitComplete();
+		}
+
+		public static void ActivateApp() { Device.Print("facebook", "app activated"); }
+
+		/// Logs in as the device's Facebook user; with none set, the login is cancelled.
+		public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
+		{
+			string user = Device.FacebookUserId;
+			Result result;
+			if (string.IsNullOrEmpty(user))
+			{
+				Device.Print("facebook", "login cancelled");
+				result = Result.Of(new Dictionary<string, object> { { "cancelled", true } });
+			}
+			else
+			{
+				AccessToken.CurrentAccessToken = new AccessToken(user, permissions);
+				Device.Print("facebook", "logged in as " + user + (permissions == null ? "" : " (" + string.Join(", ", permissions) + ")"));
+				result = Result.Of(new Dictionary<string, object> { { "user_id", user }, { "access_token", AccessToken.CurrentAccessToken.TokenString } });
+				result.AccessToken = AccessToken.CurrentAccessToken;
+			}
+			if (callback != null) callback(result);
+		}
+
+		public static void LogOut()
+		{
+			if (AccessToken.CurrentAccessToken != null) Device.Print("facebook", "logged out " + AccessToken.CurrentAccessToken.UserId);
+			AccessToken.CurrentAccessToken = null;
+		}
+
+		public static void AppRequest(string message, IEnumerable<string> to, IEnumerable<object> filters, IEnumerable<string> excludeIds,
+			int? maxRecipients, string data, string title, FacebookDelegate<IAppRequestResult> callback)
+		{
+			Result result;
+			if (!IsLoggedIn) result = Result.Of(new Dictionary<string, object> { { "error", "not logged in" } });
+			else
+			{
+				string id = "request-" + (++requests);
+				List<object> recipients = to == null ? new List<object>() : to.Cast<object>().ToList();
+				Device.Print("facebook", "app request " + id + " from " + AccessToken.CurrentAccessToken.UserId + ": " + message
+					+ (recipients.Count == 0 ? " (friends chosen in the dialog)" : " to " + string.Join(", ", recipients)));
+				result = Result.Of(new Dictionary<string, object> { { "request", id }, { "to", recipients } });
+				result.RequestID = id;
+			}
+			if (callback != null) callback(result);
+		}
+
+		public static void ShareLink(Uri contentURL, string contentTitle, string contentDescription, Uri photoURL, FacebookDelegate<IShareResult> callback)
+		{
+			string id = "post-" + (++posts);
+			Device.Print("facebook", "share link " + contentURL + (string.IsNullOrEmpty(contentTitle) ? "" : " \"" + contentTitle + "\"")
+				+ (photoURL == null ? "" : " image " + photoURL));
+			Result result = Result.Of(new Dictionary<string, object> { { "postId", id } });
+			result.PostId = id;
+			if (callback != null) callback(result);
+		}
+
+		public static void LogPurchase(float logPurchase, string currency, Dictionary<string, object> parameters = null)
+		{
+			Device.Print("facebook", "purchase " + logPurchase.ToString(CultureInfo.InvariantCulture) + " " + currency
+				+ (parameters == null ? "" : " " + Json.Serialize(parameters)));
+		}
+
+		public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
+		{
+			Device.Print("facebook", "event " + logEvent + (valueToSum.HasValue ? " " + valueToSum.Value.ToString(CultureInfo.InvariantCulture) : "")
+				+ (parameters == null || parameters.Count == 0 ? "" : " " + Json.Serialize(parameters)));
+		}
+
+		public static class Mobile
+		{
+			public static void AppInvite(Uri appLinkUrl, Uri previewImageUrl = null, FacebookDelegate<IAppInviteResult> callback = null)
+			{
+				Device.Print("facebook", "app invite " + appLinkUrl + (previewImageUrl == null ? "" : " image " + previewImageUrl));
+				if (callback != null) callback(Result.Of(new Dictionary<string, object> { { "didComplete", true } }));
+			}
+		}
+
+		internal static void Reset() { IsInitialized = false; AccessToken.CurrentAccessToken = null; requests = 0; posts = 0; }
+	}
+}
+
+namespace Facebook.MiniJSON
+{
+	/// JSON text of dictionaries, lists, strings, numbers, booleans and null.
+	public static class Json
+	{
+		public static string Serialize(object value)
+		{
+			StringBuilder b = new StringBuilder();
+			Write(b, value);
+			return b.ToString();
+		}
+
+		static void Write(StringBuilder b, object v)
+		{
+			if (v == null) b.Append("null");
+			else if (v is string) Quote(b, (string)v);
+			else if (v is bool) b.Append((bool)v ? "true" : "false");
+			else if (v is System.Collections.IDictionary)
+			{
+				b.Append('{');
+				bool first = true;
+				foreach (System.Collections.DictionaryEntry e in (System.Collections.IDictionary)v)
+				{
+					if (!first) b.Append(',');
+					first = false;
+					Quote(b, e.Key.ToString());
+					b.Append(':');
+					Write(b, e.Value);
+				}
+				b.Append('}');
+			}
+			else if (v is System.Collections.IEnumerable)
+			{
+				b.Append('[');
+				bool first = true;
+				foreach (object o in (System.Collections.IEnumerable)v)
+				{
+					if (!first) b.Append(',');
+					first = false;
+					Write(b, o);
+				}
+				b.Append(']');
+			}
+			else if (v is IConvertible && ((IConvertible)v).GetTypeCode() != TypeCode.Char && ((IConvertible)v).GetTypeCode() != TypeCode.Object)
+				b.Append(Convert.ToString(v, CultureInfo.InvariantCulture));
+			else Quote(b, v.ToString());
+		}
+
+		static void Quote(StringBuilder b, string s)
+		{
+			b.Append('"');
+			foreach (char c in s)
+			{
+				if (c == '"' || c == '\\') b.Append('\\').Append(c);
+				else if (c < ' ') b.Append("\\u").Append(((int)c).ToString("x4"));
+				else b.Append(c);
+			}
+			b.Append('"');
+		}
+	}
+}
