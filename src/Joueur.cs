@@ -20,6 +20,7 @@ public class Joueur : MonoBehaviour
 	public static Joueur GetInstance() {
 		if(Instance == null) {
 			Instance = new GameObject("JoueurContainer").AddComponent<Joueur>();
+			Instance.enabled = false; // holds the ids only: the session starts from the Main scene's Joueur
 		}
 		return Instance;
 	}

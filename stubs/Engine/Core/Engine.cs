@@ -442,9 +442,10 @@ namespace UnityEngine
 		{
 			StringBuilder sb = new StringBuilder();
 			sb.AppendLine("scene " + currentScene);
+			List<Transform> outside = new List<Transform>();
 			foreach (GameObject g in objects.ToArray())
 			{
-				if (!g || !g.activeInHierarchy) continue;
+				if (!g || !g.activeInHierarchy || outside.Any(p => g.transform.IsChildOf(p) && g.transform != p)) continue;
 				string path = g.transform.Path();
 				Text t = g.GetComponent<Text>();
 				if (t != null && t.enabled && !string.IsNullOrEmpty(t.text)) sb.AppendLine("text " + path + ": " + t.text.Replace("\n", "\\n"));
@@ -454,7 +455,9 @@ namespace UnityEngine
 				{
 					if (c.GetType().Name != "TweenUIPosition") continue;
 					FieldInfo f = c.GetType().GetField("played", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-					if (f != null) sb.AppendLine("panel " + path + ((bool)f.GetValue(c) ? " in" : " out"));
+					if (f == null) continue;
+					sb.AppendLine("panel " + path + ((bool)f.GetValue(c) ? " in" : " out"));
+					if (!(bool)f.GetValue(c)) outside.Add(g.transform);
 				}
 			}
 			if (NativeAlert.IsOpen) sb.AppendLine("alert " + NativeAlert.Describe());

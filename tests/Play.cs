@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+/// A run of the game as example/ starts it: the server stand-in in this process, the scenes of example/,
+/// typed commands, and what the phone printed.
+public sealed class Play : IDisposable
+{
+	static GameServer.Server server;
+	public static GameServer.Server Server { get { return server ?? (server = GameServer.Server.Start(0, "YOUR_CRYPTO_KEY", 150)); } }
+	readonly StringWriter printed = new StringWriter();
+	readonly TextWriter console = Console.Out;
+
+	public Play(string scene = "Main", int energy = 150, string minVersion = "0", bool autoplay = false)
+	{
+		Engine.Reset();
+		Server.Players.Clear();
+		Server.StartEnergy = energy;
+		Server.MinVersion = minVersion;
+		Console.SetOut(printed);
+		Scenes.Register(new Settings { Server = Server.Url, Autoplay = autoplay });
+		Engine.LoadScene(scene);
+	}
+
+	public Play Do(params string[] commands)
+	{
+		foreach (string c in commands) Engine.Command(c);
+		return this;
+	}
+
+	/// What the device printed since the last call.
+	public string Printed()
+	{
+		string s = printed.ToString();
+		printed.GetStringBuilder().Clear();
+		return s;
+	}
+
+	public string Screen { get { return Engine.Show(); } }
+	public GameServer.Player Player { get { return Server.Players[SystemInfo.deviceUniqueIdentifier]; } }
+	public void Dispose() { Console.SetOut(console); }
+}
