@@ -303,7 +303,7 @@ namespace UnityEngine
 			for (Type t = src.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsNotSerialized || f.IsInitOnly) continue;
+					if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly) continue;
 					bool userType = t.Assembly != engine;
 					bool serialized = !userType || f.IsPublic || f.IsDefined(typeof(SerializeField), false);
 					bool isDelegate = typeof(Delegate).IsAssignableFrom(f.FieldType);
@@ -318,7 +318,7 @@ namespace UnityEngine
 		static bool IsCopyable(Type t)
 		{
 			return t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsArray
-				|| typeof(UnityEventBase).IsAssignableFrom(t) || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) || t.IsSerializable;
+				|| typeof(UnityEventBase).IsAssignableFrom(t) || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) || (t.Attributes & TypeAttributes.Serializable) != 0;
 		}
 
 		internal static object Map(object v, Dictionary<object, object> map)
