@@ -20,8 +20,10 @@ public static class Program
 				case "--sdk": Device.AndroidSdk = int.Parse(v); break;
 				case "--scene": scene = v; break;
 				case "--autoplay": s.Autoplay = v == "on"; break;
+				case "--fblogin": s.FacebookLogin = v == "on"; break;
+				case "--platform": Device.Platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), v, true); break;
 				default:
-					Console.Error.WriteLine("usage: [--server URL] [--key KEY] [--device ID] [--lang LANGUAGE] [--sdk LEVEL] [--scene NAME] [--autoplay on|off]");
+					Console.Error.WriteLine("usage: [--server URL] [--key KEY] [--device ID] [--lang LANGUAGE] [--sdk LEVEL] [--scene NAME] [--autoplay on|off] [--fblogin on|off] [--platform NAME]");
 					return;
 			}
 		}

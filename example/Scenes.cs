@@ -12,6 +12,7 @@ public class Settings
 	public string Server = "http://127.0.0.1:8080/";
 	public string Key = "YOUR_CRYPTO_KEY";
 	public bool Autoplay;
+	public bool FacebookLogin;
 }
 
 public static class Scenes
@@ -25,6 +26,7 @@ public static class Scenes
 		Engine.RegisterScene("osx_gamecenter", BuildGameCenter);
 		Engine.RegisterScene("osx_market", BuildMarket);
 		Engine.RegisterScene("obb", BuildObb);
+		Engine.RegisterScene("FriendsLoadExamples", () => { }); // the Game Center demo's friends screen: its scripts are not in the project
 	}
 
 	// ---- the shapes every scene uses ----
@@ -187,7 +189,7 @@ public static class Scenes
 		GoogleAnalyticsV4 gav4 = Go("GAv4").AddComponent<GoogleAnalyticsV4>();
 
 		GameObject cam = MainCamera("Main Camera");
-		cam.AddComponent<AutoScale>();
+		AutoScale autoScale = cam.AddComponent<AutoScale>();
 		cam.AddComponent<CameraShake>();
 		cam.AddComponent<CameraFX>();
 
@@ -210,6 +212,8 @@ public static class Scenes
 		GameObject screenFader = Go("ScreenFader");
 		screenFader.AddComponent<Image>();
 
+		// Autoplay reads the story's state before the story updates it each frame.
+		autoplay auto = s.Autoplay ? Go("Autoplay").AddComponent<autoplay>() : null;
 		GameObject scripts = Go("Scripts");
 		HistoireGoogleFU story = scripts.AddComponent<HistoireGoogleFU>();
 		ChangeChapitre chapters = scripts.AddComponent<ChangeChapitre>();
@@ -234,17 +238,20 @@ public static class Scenes
 		MoreAppsPopup moreAppsPopup = scripts.AddComponent<MoreAppsPopup>();
 		scripts.AddComponent<UniqueId>();
 		scripts.AddComponent<AndroidBugFixes>();
-		autoplay auto = s.Autoplay ? scripts.AddComponent<autoplay>() : null;
 
 		Go("Banque").AddComponent<Banque>();
-		Go("FBCaller").AddComponent<FBCaller>();
+		FBCaller fb = Go("FBCaller").AddComponent<FBCaller>();
+		fb.FBLoginEnable = s.FacebookLogin;
 		Go("MyGPGS").AddComponent<MyGPGS>();
 		GameObject analytics = Go("Analytics");
 		analytics.AddComponent<MyGameAnalytics>().googleAnalytics = gav4;
 		analytics.AddComponent<MyGA>().googleAnalytics = gav4;
 		analytics.AddComponent<AppsFlyerTracking>();
 		analytics.AddComponent<MyOneSignal>();
-		Go("FPS").AddComponent<fps>();
+		GameObject fpsGO = Go("FPS");
+		fpsGO.AddComponent<fps>();
+		Btn(fpsGO, "ScaleMoreBtn", autoScale.scaleMore);
+		Btn(fpsGO, "ScaleLessBtn", autoScale.scaleLess);
 
 		GameObject alertGO = Go("AlertTextPopup");
 		alertGO.AddComponent<Alert>();
@@ -308,8 +315,7 @@ public static class Scenes
 		// The screen's buttons.
 		Button energieBtn = Btn(ui, "EnergieBtn", "ENERGIE", energie.PopupBanque);
 		Txt(energieBtn.gameObject, "TextEnergieBonus");
-		GameObject earlyBirdBtn = Btn(ui, "EarlyBirdBtn", "OFFRE_SPECIALE").gameObject;
-		Off(earlyBirdBtn);
+		GameObject earlyBirdBtn = Off(Btn(ui, "EarlyBirdBtn", "OFFRE_SPECIALE").gameObject);
 		GameObject longStoryBtn = Off(Btn(ui, "BtnLongStory", "LA_SCENE_SECRETE").gameObject);
 		GameObject menuBtn = Btn(ui, "MenuBtn", "MENU").gameObject;
 		GameObject menuPastille = Off(Go("Pastille", menuBtn));
@@ -416,11 +422,11 @@ public static class Scenes
 		flagImage.img = flag.AddComponent<Image>();
 		flagImage.lg = new string[] { "EN", "FR", "ES", "DE", "IT", "PT", "PL" };
 		flagImage.sprite_lg = new Sprite[flagImage.lg.Length];
-		foreach (string lg in flagImage.lg)
+		for (int i = 0; i < flagImage.lg.Length; i++)
 		{
-			string code = lg;
-			flagImage.sprite_lg[System.Array.IndexOf(flagImage.lg, lg)] = Spr("flag_" + lg);
-			Btn(languagePopup, lg, () => language.Change(code));
+			string code = flagImage.lg[i];
+			flagImage.sprite_lg[i] = Spr("flag_" + code);
+			Btn(languagePopup, code, () => language.Change(code));
 		}
 		language.LanguagePopup = languagePopup;
 		language.TransfertButton = Btn(languagePopup, "TransfertBtn", "TRANSFERT_COMPTE", Slide(transfer).PlayForward).gameObject;
@@ -461,7 +467,7 @@ public static class Scenes
 		GameObject sponsorField = Go("InputField", sponsor);
 		sponsorField.AddComponent<Image>();
 		sponsorField.AddComponent<InputField>().textComponent = Txt(sponsorField, "Text");
-		GameObject saved = Off(Txt(sponsor, "Saved", "SUCCES").gameObject);
+		GameObject saved = Off(Txt(sponsor, "Saved", "CODE_ENREGISTRE").gameObject);
 		Desactivate savedToast = saved.AddComponent<Desactivate>();
 		Button sendSponsor = Btn(sponsor, "SaveBtn", "ENVOYER");
 		sendSponsor.onClick.AddListener(sendSponsor.gameObject.AddComponent<SaveParrainBtn>().OnClick);
@@ -473,6 +479,7 @@ public static class Scenes
 		GameObject invitePopup = Panel(ui, "PanelInvite");
 		invite.InvitePopup = invitePopup;
 		Btn(invitePopup, "InviteFbBtn", "INVITER_AMIS", invite.LaunchInvitFb);
+		Btn(invitePopup, "AppInviteBtn", fb.AppInviteTest);
 		Btn(invitePopup, "CloseBtn", "FERMER", invite.Close);
 		Btn(menu, "InviteBtn", "INVITER_AMIS", invite.Open);
 
@@ -494,7 +501,7 @@ public static class Scenes
 		Button gpgsBtn = Btn(menu, "GPGSBtn", "CONNECT");
 		MyGPGSBtn gpgs = gpgsBtn.gameObject.AddComponent<MyGPGSBtn>();
 		gpgsBtn.onClick.AddListener(gpgs.Toggle);
-		gpgs.listBtn = Btn(menu, "AchievementsBtn", gpgs.ShowAchievementsList).gameObject;
+		gpgs.listBtn = Btn(menu, "AchievementsBtn", "SUCCES", gpgs.ShowAchievementsList).gameObject;
 		Button moreGames = Btn(menu, "MoreGamesBtn", "PLUS_DE_JEUX");
 		moreGames.gameObject.AddComponent<HideIfAmazon>();
 		OpenAppStore store = moreGames.gameObject.AddComponent<OpenAppStore>();
@@ -578,7 +585,7 @@ public static class Scenes
 		Txt(secretPopup, "Title", "LA_SCENE_SECRETE");
 		Button secretBuy = Btn(secretPopup, "SecretStoryButton");
 		SecretStoryBtn secret = secretBuy.gameObject.AddComponent<SecretStoryBtn>();
-		secret.productId = config.inAppRoot + "secret1";
+		secret.productId = config.inAppRoot + "secretstory1";
 		secretBuy.onClick.AddListener(secret.OnClick);
 		Btn(secretPopup, "CloseBtn", "FERMER", Slide(secretPopup).PlayReverse);
 

@@ -450,6 +450,7 @@ public class HistoireGoogleFU : MonoBehaviour
                 {
                     ClickOnPnjTexte();
                 }
+                inCutScene = !nextInProgress; // over once its next screen is asked, so it is asked once
             } else if (CutSceneDuration <= 2 && outCutscene == false)
             {
                 outCutscene = true;
@@ -1201,6 +1202,8 @@ public class HistoireGoogleFU : MonoBehaviour
 			
 			PnjNameUILabel.text = "";
 			PnjTimeUILabel.text = ReplaceTokensInString(H.GetRow("PHRASE_" + chapitre + "_" + scene + "_" + phrase)._TEXT);
+			TimeConsumingTimeStamp = GetTimeStamp.GetInstance().GetLastServerTime() + TimeConsumingTimeInHours * 3600;
+			TimeConsumingNbFilleulObjective = TimeConsumingNbFilleul + TimeConsumingNbFilleulStep;
 		} else {
 			// type = histoire_secrete, <index>
 			// es-tu sur que tu veux lire cette histoire en avance 

@@ -49,7 +49,7 @@ public class MyGameAnalytics : MonoBehaviour
 			iAmount = (int)(amount*100);
 		}
 
-		UnityEngine.Analytics.Analytics.Transaction(name, ((decimal)(iAmount / 100)), currency, null, null);
+		UnityEngine.Analytics.Analytics.Transaction(name, ((decimal)iAmount / 100), currency, null, null);
 		GetInstance().googleAnalytics.LogTransaction("" + UniqueId.GetUniqueId() + "_" + System.Guid.NewGuid().ToString("N"), name, amount, 0.0, 0.0, currency);
 	}
 	

@@ -29,7 +29,7 @@ public class OSXSocialManager : MonoBehaviour {
 	
 
 	public void ShareMedia(string text, Texture2D texture) {
-	
+		OSXNativeSocial.ShareMedia(text, texture, null);
 	
 	}
 	
@@ -40,6 +40,7 @@ public class OSXSocialManager : MonoBehaviour {
 	
 	
 	public void TwitterPost(string text, Texture2D texture) {
+		OSXNativeSocial.TwitterPost(text, texture, OnTwitterPostCallback);
 		if(texture != null) {
 
 		} else {
@@ -54,7 +55,7 @@ public class OSXSocialManager : MonoBehaviour {
 	}
 	
 	public void FacebookPost(string text, Texture2D texture) {
-		
+		OSXNativeSocial.FacebookPost(text, texture, OnFacebookPostCallback);
 	
 		if(texture != null) {
 		
@@ -73,7 +74,7 @@ public class OSXSocialManager : MonoBehaviour {
 	}
 	
 	public void SendMail(string subject, string body, string recipients, Texture2D texture) {
-
+		OSXNativeSocial.SendMail(subject, body, recipients, texture, OnMailPostCallback);
 
 		if(texture != null) {
 		

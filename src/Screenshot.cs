@@ -181,6 +181,7 @@ public class Screenshot : MonoBehaviour
         StartCoroutine(saveScreenshotToSDCard((String path) =>
         {
             Prime31.EtceteraAndroid.shareWithNativeShareIntent("Check this out!", texte, texte, path);
+            MyGPGS.GetInstance().ProgressScreenshot();
 
         }));
 

@@ -58,6 +58,7 @@ public class Earlybird : MonoBehaviour
 				LocalNotification.CancelNotification (MyPlayerPrefs.GetInt ("earlybird_notif", 0));
 				int notif_id = LocalNotification.LocalShedule ((int)(secondesAvantFin - 24 * 3600), i18n.GetInstance ().getTranslation ("PROMO_24H"), true, 1);
 				MyPlayerPrefs.SetInt ("earlybird_notif", notif_id);
+				MyPlayerPrefs.SetInt ("local_notif_promo", fin);
 			}
 
 			if (secondesAvantFin > 0) {

@@ -264,13 +264,14 @@ namespace GameServer
 			return r;
 		}
 
-		// Banque/callback_android.php: a receipt naming a known product credits its energy and answers 1.
+		// Banque/callback_android.php: a receipt naming a known product credits its energy once and answers 1.
 		string Receipt(Dictionary<string, string> f)
 		{
 			Player p = Players.Values.FirstOrDefault(o => o.UserId == f.GetValueOrDefault("user_id")) ?? Players.GetValueOrDefault(f.GetValueOrDefault("connect_idfv", ""));
 			string receipt = f.GetValueOrDefault("receipt", "");
 			JsonProperty[] match = game.GetProperty("products").EnumerateObject().Where(o => receipt.Contains(o.Name)).OrderByDescending(o => o.Name.Length).ToArray();
 			if (p == null || match.Length == 0) return "0";
+			if (!p.Receipts.Add(receipt)) return "1"; // a receipt already checked is credited once
 			JsonProperty product = match[0];
 			p.EnergieBonus += product.Value.GetInt32();
 			if (product.Name == "earlybird") p.PromoBought = true;

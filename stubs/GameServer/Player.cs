@@ -19,5 +19,6 @@ namespace GameServer
 		public long PromoEnd;
 		public HashSet<string> SecretPaid = new HashSet<string>();
 		public List<string> BankErrors = new List<string>();
+		public HashSet<string> Receipts = new HashSet<string>();
 	}
 }

@@ -141,7 +141,8 @@ namespace UnityEngine
 				if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
 				return;
 			}
-			Component comp = (Component)o;
+			Component comp = o as Component;
+			if (comp == null) { o.destroyed = true; return; } // an asset (texture, sprite...)
 			DestroyComponent(comp, comp.gameObject.activeInHierarchy);
 			comp.gameObject.components.Remove(comp);
 		}
@@ -417,10 +418,12 @@ namespace UnityEngine
 			return true;
 		}
 
+		/// PATH, or PATH#N for the Nth active object at that path (the copies of a prefab share one path).
 		static GameObject FindPath(string path)
 		{
-			GameObject go = GameObject.Find(path);
-			return go;
+			int n = path.LastIndexOf('#');
+			if (n < 0) return GameObject.Find(path);
+			return objects.Where(g => g && g.activeInHierarchy && g.transform.Path() == path.Substring(0, n)).Skip(int.Parse(path.Substring(n + 1)) - 1).FirstOrDefault();
 		}
 
 		static void Tap(string path)

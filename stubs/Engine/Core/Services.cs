@@ -166,7 +166,7 @@ namespace UnityEngine
 	{
 		public static string deviceUniqueIdentifier { get { return Device.DeviceId; } }
 		public static string deviceModel = "Stand-in Phone";
-		public static string operatingSystem { get { return "Android OS API-" + Device.AndroidSdk; } }
+		public static string operatingSystem { get { return Device.Platform == RuntimePlatform.Android ? "Android OS API-" + Device.AndroidSdk : Device.Platform.ToString(); } }
 	}
 
 	public static class Screen
