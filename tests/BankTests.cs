@@ -21,10 +21,7 @@ public class BankTests
 	/// Starts Main with the server's player set up by the given action before the first request.
 	static Play Start(int energy, Action<GameServer.Player> setup = null, bool paying = false)
 	{
-		Play play = new Play(energy: energy);
-		GameServer.Player player = new GameServer.Player { LongId = SystemInfo.deviceUniqueIdentifier, UserId = "1", Energie = energy };
-		Play.Server.Players[player.LongId] = player;
-		if (setup != null) setup(player);
+		Play play = new Play(energy: energy, player: setup ?? (p => { }));
 		if (paying) Unibiller.Store = new PayingStore();
 		play.Do("wait 5");
 		return play;

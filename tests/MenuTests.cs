@@ -91,9 +91,8 @@ public class MenuTests
 	[Fact]
 	public void ChangeChapterRebootsAReachedOneAndRefusesALockedOne()
 	{
-		using (Play play = new Play())
+		using (Play play = new Play(player: p => p.Phrase = 3))
 		{
-			Play.Server.Players[SystemInfo.deviceUniqueIdentifier] = new GameServer.Player { LongId = SystemInfo.deviceUniqueIdentifier, UserId = "1", Energie = 150, Phrase = 3 };
 			Menu(play, "ChapterBtn");
 			Assert.Contains("ChapitreBtn/Text: Tutorial", play.Screen);
 			Assert.Contains("ChapitreBtn/Text: Chapter 1", play.Screen);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 /// A run of the game as example/ starts it: the server stand-in in this process, the scenes of example/,
@@ -11,13 +12,22 @@ public sealed class Play : IDisposable
 	readonly StringWriter printed = new StringWriter();
 	readonly TextWriter console = Console.Out;
 
-	public Play(string scene = "Main", int energy = 150, string minVersion = "0", bool autoplay = false)
+	/// The player's server state may be set up before the scene loads.
+	public Play(string scene = "Main", int energy = 150, string minVersion = "0", bool autoplay = false, Action<GameServer.Player> player = null)
 	{
 		Engine.Reset();
 		Server.Players.Clear();
 		Server.StartEnergy = energy;
 		Server.MinVersion = minVersion;
+		if (player != null)
+		{
+			GameServer.Player p = new GameServer.Player { LongId = SystemInfo.deviceUniqueIdentifier, UserId = "1", Energie = energy };
+			Server.Players[p.LongId] = p;
+			player(p);
+		}
 		Console.SetOut(printed);
+		// a fresh start of the app: the translator is made anew from the prefs and the system language
+		typeof(i18n).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		Scenes.Register(new Settings { Server = Server.Url, Autoplay = autoplay });
 		Engine.LoadScene(scene);
 	}

@@ -19,10 +19,7 @@ public class ServicesTests
 	/// A run whose player stands on that screen of chapter 1.
 	static Play At(int scene, int phrase)
 	{
-		Play play = new Play();
-		string id = SystemInfo.deviceUniqueIdentifier;
-		Play.Server.Players[id] = new GameServer.Player { LongId = id, UserId = "1", Energie = 150, Scene = scene, Phrase = phrase };
-		return play;
+		return new Play(player: p => { p.Scene = scene; p.Phrase = phrase; });
 	}
 
 	[Fact]

@@ -11,10 +11,7 @@ public class StoryTests
 	/// A run whose player is already at that screen of the server's story.
 	static Play At(int chapitre, int scene, int phrase)
 	{
-		Play play = new Play();
-		string id = SystemInfo.deviceUniqueIdentifier;
-		Play.Server.Players[id] = new GameServer.Player { LongId = id, UserId = "1", Energie = 150, Chapitre = chapitre, Scene = scene, Phrase = phrase, ChapitreReached = chapitre };
-		return play;
+		return new Play(player: p => { p.Chapitre = chapitre; p.Scene = scene; p.Phrase = phrase; p.ChapitreReached = chapitre; });
 	}
 
 	[Fact]
