@@ -10,12 +10,6 @@ using Xunit;
 public class BankTests
 {
 	/// A store that pays, with a new receipt naming the product: only tests may use one.
-	class PayingStore : IBillingStore
-	{
-		int n;
-		public void Purchase(PurchasableItem item, string developerPayload, Action<string> paid, Action<PurchaseFailureReason> failed) { paid("receipt " + ++n + " for " + item.Id); }
-	}
-
 	static string T(string key) { return i18n.GetInstance().getTranslation(key); }
 
 	/// Starts Main with the server's player set up by the given action before the first request.

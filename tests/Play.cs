@@ -50,3 +50,10 @@ public sealed class Play : IDisposable
 	public GameServer.Player Player { get { return Server.Players[SystemInfo.deviceUniqueIdentifier]; } }
 	public void Dispose() { Console.SetOut(console); }
 }
+
+/// A store that pays every purchase, with a receipt naming the product: only the tests may plug it into Unibill.
+public class PayingStore : Unibill.Impl.IBillingStore
+{
+	int n;
+	public void Purchase(Unibill.PurchasableItem item, string developerPayload, Action<string> paid, Action<Unibill.PurchaseFailureReason> failed) { paid("receipt " + ++n + " for " + item.Id); }
+}

@@ -9,11 +9,6 @@ using Xunit;
 /// Jobs 34 to 42: services and device; then their rules.
 public class ServicesTests
 {
-	class PayingStore : Unibill.Impl.IBillingStore
-	{
-		public void Purchase(Unibill.PurchasableItem item, string payload, Action<string> paid, Action<Unibill.PurchaseFailureReason> failed) { paid("receipt for " + item.Id); }
-	}
-
 	static int Count(string s, string what) { return Regex.Matches(s, Regex.Escape(what)).Count; }
 
 	/// A run whose player stands on that screen of chapter 1.

@@ -194,7 +194,7 @@ namespace GameServer
 					r.Add("ok", p.WheelNext <= Now() ? 1 : 0);
 					if (p.WheelNext > Now()) break;
 					int[] gains = game.GetProperty("wheel").EnumerateArray().Select(e => e.GetInt32()).ToArray();
-					p.WheelGain = gains[Random.Shared.Next(gains.Length)];
+					p.WheelGain = gains[new Random(p.WheelPartie).Next(gains.Length)]; // the same for the same game, so runs repeat
 					p.WheelPartie++;
 					p.WheelDeadline = Now() + G("wheel_delay");
 					r.Add("gain", p.WheelGain);

@@ -7,6 +7,8 @@ using SimpleJSON;
 using Unibill.Impl;
 using UnityEngine;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
+
 namespace Unibill
 {
 	public enum UnibillState { SUCCESS, SUCCESS_WITH_ERRORS, CRITICAL_ERROR }
@@ -48,8 +50,8 @@ namespace Unibill
 		public static event Action<PurchaseFailedEvent> onPurchaseFailed;
 		public static event Action<PurchaseEvent> onPurchaseCompleteEvent;
 
-		/// The store that answers purchases. Only tests put a paying one here.
-		public static IBillingStore Store = new UnpaidStore();
+		/// The store that answers purchases: only the tests (the one assembly that sees it) may put a paying one here.
+		internal static IBillingStore Store = new UnpaidStore();
 
 		static List<PurchasableItem> items = new List<PurchasableItem>();
 		public static string[] Errors { get; private set; } = new string[0];
