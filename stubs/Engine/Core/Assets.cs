@@ -10,36 +10,29 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text { get; private set; }
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 		public TextAsset(string text) { this.text = text; }
 		public override string ToString() { return text; }
 	}
 
 	public enum TextureFormat { Alpha8, RGB24, RGBA32, ARGB32 }
-	public enum FilterMode { Point, Bilinear, Trilinear }
 
 	public class Texture : Object
 	{
 		public int width, height;
-		public FilterMode filterMode;
 	}
 
 	/// A blank image: only its size is real.
 	public class Texture2D : Texture
 	{
-		public TextureFormat format = TextureFormat.RGBA32;
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { this.format = format; }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 
 		public void ReadPixels(Rect source, int x, int y) { }
 		public void ReadPixels(Rect source, int x, int y, bool mipmaps) { }
 		public void Apply() { }
-		public void Apply(bool mipmaps) { }
 		public bool Resize(int w, int h) { width = w; height = h; return true; }
-		public bool Resize(int w, int h, TextureFormat f, bool mipmap) { format = f; return Resize(w, h); }
 		public Color[] GetPixels() { return new Color[width * height]; }
 		public void SetPixels(Color[] colors) { }
-		public bool LoadImage(byte[] data) { Texture2D t = FromPng(data); width = t.width; height = t.height; return true; }
 
 		/// Reads the size of a PNG; anything else gives a 1x1 image.
 		public static Texture2D FromPng(byte[] data)
@@ -93,7 +86,6 @@ namespace UnityEngine
 		public float pixelsPerUnit = 100;
 		public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0)); } }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect, name = texture.name }; }
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { Sprite s = Create(texture, rect, pivot); s.pixelsPerUnit = pixelsPerUnit; return s; }
 	}
 
 	public class Material : Object
@@ -103,7 +95,6 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		public string sortingLayerName = "Default";
 		public int sortingOrder;
 		public Material material = new Material();
@@ -114,7 +105,6 @@ namespace UnityEngine
 	{
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX, flipY;
 		public override Bounds bounds
 		{
 			get
@@ -128,23 +118,19 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5;
-		public bool orthographic = true;
-		public float fieldOfView = 60;
 		public Rect rect = new Rect(0, 0, 1, 1);
-		public Color backgroundColor;
 		public static Camera main { get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.tag == "MainCamera") ?? Object.FindObjectOfType<Camera>(); } }
 	}
 
 	public class AudioClip : Object
 	{
-		public float length = 1;
 	}
 
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1, pitch = 1;
-		public bool loop, mute, playOnAwake;
+		public float volume = 1;
+		public bool mute;
 		public bool isPlaying { get; private set; }
 		public void Play()
 		{
@@ -156,7 +142,6 @@ namespace UnityEngine
 			if (isPlaying && !AudioListener.pause && !mute) Device.Print("sound", "stop " + (clip == null ? "(none)" : clip.name) + " on " + name);
 			isPlaying = false;
 		}
-		public void Pause() { isPlaying = false; }
 		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1); }
 		public void PlayOneShot(AudioClip c, float volumeScale)
 		{
@@ -167,22 +152,16 @@ namespace UnityEngine
 	public class AudioListener : Behaviour
 	{
 		public static bool pause;
-		public static float volume = 1;
 	}
 
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 
-	public class GUIStyleState { public Color textColor; public Texture2D background; }
+	public class GUIStyleState { public Color textColor; }
 	public class GUIStyle
 	{
 		public TextAnchor alignment;
 		public int fontSize;
-		public FontStyle fontStyle;
-		public bool wordWrap;
 		public GUIStyleState normal = new GUIStyleState();
-		public GUIStyle() { }
-		public GUIStyle(GUIStyle other) { alignment = other.alignment; fontSize = other.fontSize; }
 	}
 
 	/// The immediate-mode GUI: the labels and buttons of the last OnGUI pass are kept for `show`; `gui LABEL`
@@ -208,8 +187,6 @@ namespace UnityEngine
 			pressed = null;
 			return true;
 		}
-		public static bool Button(Rect r, string text, GUIStyle style) { return Button(r, text); }
 		public static void DrawTexture(Rect r, Texture t) { }
-		public static void Box(Rect r, string text) { passLabels.Add(text); }
 	}
 }

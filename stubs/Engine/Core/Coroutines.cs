@@ -12,42 +12,17 @@ namespace UnityEngine
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-	public class WaitForSecondsRealtime : WaitForSeconds { public WaitForSecondsRealtime(float s) : base(s) { } }
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public void Reset() { }
-	}
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		Func<bool> predicate;
-		public WaitUntil(Func<bool> p) { predicate = p; }
-		public override bool keepWaiting { get { return !predicate(); } }
-	}
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		Func<bool> predicate;
-		public WaitWhile(Func<bool> p) { predicate = p; }
-		public override bool keepWaiting { get { return predicate(); } }
-	}
 
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
 		public float progress { get { return isDone ? 1 : 0; } }
-		public bool allowSceneActivation = true;
-		public int priority;
 	}
 
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
-		internal string methodName, invoke;
 		internal bool done;
 		Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		object waitingOn;
@@ -55,8 +30,6 @@ namespace UnityEngine
 		float resumeAt;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; stack.Push(routine); }
-
-		internal bool Runs(IEnumerator e) { return stack.Contains(e); }
 
 		internal void Stop()
 		{

@@ -29,7 +29,6 @@ namespace UnityEngine
 		static string pendingScene;
 		static AsyncOperation pendingOperation;
 		static int building;
-		static List<GameObject> built = new List<GameObject>();
 		static Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		internal static string currentScene = "";
 
@@ -41,7 +40,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject g in objects.ToArray()) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
-			objects.Clear(); coroutines.Clear(); toDestroy.Clear(); scenes.Clear(); built.Clear();
+			objects.Clear(); coroutines.Clear(); toDestroy.Clear(); scenes.Clear();
 			frameCount = 0; time = 0; building = 0; keyEscape = false; acceleration = Vector3.zero;
 			pendingScene = null; currentScene = "";
 			PlayerPrefs.DeleteAll();
@@ -63,7 +62,7 @@ namespace UnityEngine
 			if (methods.TryGetValue(key, out m)) return m;
 			for (Type t = type; t != null && m == null; t = t.BaseType)
 				m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-					.Where(x => x.Name == name && x.GetParameters().Length <= args && x.GetParameters().Length >= (args == 0 ? 0 : 0))
+					.Where(x => x.Name == name && x.GetParameters().Length <= args)
 					.OrderByDescending(x => x.GetParameters().Length).FirstOrDefault();
 			methods[key] = m;
 			return m;

@@ -57,12 +57,7 @@ namespace UnityEngine
 	{
 		public static float time { get { return Engine.time; } }
 		public static float deltaTime { get { return Engine.FrameStep; } }
-		public static float unscaledDeltaTime { get { return Engine.FrameStep; } }
-		public static float fixedDeltaTime { get { return Engine.FrameStep; } set { } }
-		public static float realtimeSinceStartup { get { return Engine.time; } }
-		public static float timeSinceLevelLoad { get { return Engine.time; } }
-		public static int frameCount { get { return Engine.frameCount; } }
-		public static float timeScale = 1;
+		public static float fixedDeltaTime { get { return Engine.FrameStep; } }
 	}
 
 	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, WebGLPlayer }
@@ -77,7 +72,6 @@ namespace UnityEngine
 		public static string loadedLevelName { get { return Engine.currentScene; } }
 		public static string persistentDataPath { get { Directory.CreateDirectory(Device.DataPath); return Device.DataPath; } }
 		public static string dataPath { get { return persistentDataPath; } }
-		public static string version = "1.0";
 		public static void OpenURL(string url) { Device.Print("url", url); }
 		public static void Quit() { Device.Print("quit", "application quits"); }
 		public static void LoadLevel(string name) { Engine.RequestScene(name); }
@@ -90,28 +84,20 @@ namespace UnityEngine
 	{
 		public static bool isDebugBuild = false;
 		public static void Log(object m) { Console.Error.WriteLine(m); }
-		public static void Log(object m, Object context) { Log(m); }
 		public static void LogWarning(object m) { Console.Error.WriteLine("warning: " + m); }
-		public static void LogWarning(object m, Object context) { LogWarning(m); }
 		public static void LogError(object m) { Console.Error.WriteLine("error: " + m); }
-		public static void LogError(object m, Object context) { LogError(m); }
 		public static void LogException(Exception e) { Console.Error.WriteLine("exception: " + e); }
-		public static void LogFormat(string f, params object[] a) { Log(string.Format(f, a)); }
 	}
 
 	public static class PlayerPrefs
 	{
 		static Dictionary<string, object> values = new Dictionary<string, object>();
 		public static void SetInt(string k, int v) { values[k] = v; }
-		public static void SetFloat(string k, float v) { values[k] = v; }
 		public static void SetString(string k, string v) { values[k] = v; }
 		public static int GetInt(string k, int d = 0) { object v; return values.TryGetValue(k, out v) && v is int ? (int)v : d; }
-		public static float GetFloat(string k, float d = 0) { object v; return values.TryGetValue(k, out v) && v is float ? (float)v : d; }
 		public static string GetString(string k, string d = "") { object v; return values.TryGetValue(k, out v) && v is string ? (string)v : d; }
-		public static bool HasKey(string k) { return values.ContainsKey(k); }
 		public static void DeleteKey(string k) { values.Remove(k); }
 		public static void DeleteAll() { values.Clear(); }
-		public static void Save() { }
 	}
 
 	public static class Resources
@@ -172,23 +158,14 @@ namespace UnityEngine
 	public static class Screen
 	{
 		public static int width = 720, height = 1280;
-		public static float dpi = 320;
-		public static bool fullScreen = true;
-		public static int sleepTimeout;
 	}
-
-	public static class SleepTimeout { public const int NeverSleep = -1; }
 
 	public enum KeyCode { None, Escape, Space, Return }
 
 	public static class Input
 	{
 		public static bool GetKeyDown(KeyCode k) { return k == KeyCode.Escape && Engine.keyEscape; }
-		public static bool GetKey(KeyCode k) { return GetKeyDown(k); }
 		public static Vector3 acceleration { get { return Engine.acceleration; } }
-		public static int touchCount { get { return 0; } }
-		public static bool GetMouseButtonDown(int b) { return false; }
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
 	}
 
 	public static class Handheld
@@ -218,15 +195,12 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		public string name;
-		public bool IsValid() { return !string.IsNullOrEmpty(name); }
 	}
 
 	public static class SceneManager
 	{
 		public static Action<Scene, Scene> activeSceneChanged;
 		public static Scene GetActiveScene() { return new Scene { name = Engine.currentScene }; }
-		public static void LoadScene(string name) { Engine.RequestScene(name); }
-		public static AsyncOperation LoadSceneAsync(string name) { return Engine.RequestScene(name); }
 	}
 }
 

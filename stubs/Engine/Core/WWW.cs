@@ -10,18 +10,15 @@ namespace UnityEngine
 	{
 		internal List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 		public void AddField(string name, string value) { fields.Add(new KeyValuePair<string, string>(name, value ?? "")); }
-		public void AddField(string name, int value) { AddField(name, value.ToString()); }
-		public byte[] data { get { return Encoding.UTF8.GetBytes(string.Join("&", fields.ConvertAll(f => WWW.EscapeURL(f.Key) + "=" + WWW.EscapeURL(f.Value)))); } }
 	}
 
-	public class WWW : IDisposable
+	public class WWW
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
 		public string url { get; private set; }
 		public byte[] bytes { get; private set; }
 		public string error { get; private set; }
 		public bool isDone { get { return true; } }
-		public float progress { get { return 1; } }
 		public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
 		public Texture2D texture { get { return Texture2D.FromPng(bytes); } }
 
@@ -47,7 +44,5 @@ namespace UnityEngine
 		}
 
 		public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? "").Replace("%20", "+"); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString((s ?? "").Replace("+", " ")); }
-		public void Dispose() { }
 	}
 }

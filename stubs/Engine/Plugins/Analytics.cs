@@ -19,17 +19,15 @@ public class GoogleAnalyticsV4 : MonoBehaviour
 
 public static class AppsFlyer
 {
-	internal static string devKey, appId, callbackObject;
+	internal static string appId;
 	internal static bool debug;
 
-	public static void setAppsFlyerKey(string key) { devKey = key; }
+	public static void setAppsFlyerKey(string key) { }
 	public static void setIsDebug(bool on) { debug = on; }
 	public static void setAppID(string id) { appId = id; }
 
 	public static void init(string key, string callbackObjectName)
 	{
-		devKey = key;
-		callbackObject = callbackObjectName;
 		Device.Print("analytics", "appsflyer tracking " + appId + (debug ? " (debug)" : ""));
 	}
 
@@ -38,17 +36,15 @@ public static class AppsFlyer
 		Device.Print("analytics", "appsflyer " + eventName + " " + string.Join(", ", eventValues.Select(p => p.Key + "=" + p.Value)) + " for " + appId);
 	}
 
-	internal static void Reset() { devKey = null; appId = null; callbackObject = null; debug = false; }
+	internal static void Reset() { appId = null; debug = false; }
 }
 
 public static class OneSignal
 {
-	internal static string appId;
 	internal static Dictionary<string, string> tags = new Dictionary<string, string>();
 
 	public static void Init(string oneSignalAppId, string googleProjectNumber)
 	{
-		appId = oneSignalAppId;
 		Device.Print("notification", "push registered for app " + oneSignalAppId);
 	}
 
@@ -64,5 +60,5 @@ public static class OneSignal
 		Device.Print("notification", "push tags: " + string.Join(", ", tags.Select(p => p.Key + "=" + p.Value)));
 	}
 
-	internal static void Reset() { appId = null; tags.Clear(); }
+	internal static void Reset() { tags.Clear(); }
 }

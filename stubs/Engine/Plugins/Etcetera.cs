@@ -7,9 +7,7 @@ namespace Prime31
 {
 	public static class EtceteraAndroid
 	{
-		internal static int theme;
-
-		public static void setAlertDialogTheme(int themeId) { theme = themeId; }
+		public static void setAlertDialogTheme(int themeId) { }
 
 		public static void showAlert(string title, string message, string positiveButton)
 		{
@@ -46,6 +44,6 @@ namespace Prime31
 
 		internal static void ButtonClicked(string label) { if (alertButtonClickedEvent != null) alertButtonClickedEvent(label); }
 		internal static void Cancelled() { if (alertCancelledEvent != null) alertCancelledEvent(); }
-		internal static void Reset() { alertButtonClickedEvent = null; alertCancelledEvent = null; EtceteraAndroid.theme = 0; }
+		internal static void Reset() { alertButtonClickedEvent = null; alertCancelledEvent = null; }
 	}
 }

@@ -16,35 +16,20 @@ namespace Facebook.Unity
 	public interface IResult
 	{
 		string RawResult { get; }
-		string Error { get; }
-		bool Cancelled { get; }
 	}
-	public interface ILoginResult : IResult { AccessToken AccessToken { get; } }
-	public interface IAppRequestResult : IResult { string RequestID { get; } }
-	public interface IShareResult : IResult { string PostId { get; } }
+	public interface ILoginResult : IResult { }
+	public interface IAppRequestResult : IResult { }
+	public interface IShareResult : IResult { }
 	public interface IAppInviteResult : IResult { }
-	public interface IAppLinkResult : IResult { string Url { get; } }
+	public interface IAppLinkResult : IResult { }
 
 	class Result : ILoginResult, IAppRequestResult, IShareResult, IAppInviteResult, IAppLinkResult
 	{
 		public string RawResult { get; set; }
-		public string Error { get; set; }
-		public bool Cancelled { get; set; }
-		public AccessToken AccessToken { get; set; }
-		public string RequestID { get; set; }
-		public string PostId { get; set; }
-		public string Url { get; set; }
 		public override string ToString() { return RawResult; }
 
 		/// A result whose raw form is the JSON of the given fields.
-		internal static Result Of(Dictionary<string, object> fields)
-		{
-			Result r = new Result { RawResult = Json.Serialize(fields) };
-			object v;
-			if (fields.TryGetValue("error", out v)) r.Error = (string)v;
-			if (fields.TryGetValue("cancelled", out v)) r.Cancelled = (bool)v;
-			return r;
-		}
+		internal static Result Of(Dictionary<string, object> fields) { return new Result { RawResult = Json.Serialize(fields) }; }
 	}
 
 	public class AccessToken
@@ -52,11 +37,9 @@ namespace Facebook.Unity
 		public static AccessToken CurrentAccessToken { get; internal set; }
 		public string UserId { get; private set; }
 		public string TokenString { get; private set; }
-		public IEnumerable<string> Permissions { get; private set; }
-		internal AccessToken(string userId, IEnumerable<string> permissions)
+		internal AccessToken(string userId)
 		{
 			UserId = userId;
-			Permissions = permissions == null ? new List<string>() : permissions.ToList();
 			TokenString = "token-" + userId;
 		}
 	}
@@ -88,10 +71,9 @@ namespace Facebook.Unity
 			}
 			else
 			{
-				AccessToken.CurrentAccessToken = new AccessToken(user, permissions);
+				AccessToken.CurrentAccessToken = new AccessToken(user);
 				Device.Print("facebook", "logged in as " + user + (permissions == null ? "" : " (" + string.Join(", ", permissions) + ")"));
 				result = Result.Of(new Dictionary<string, object> { { "user_id", user }, { "access_token", AccessToken.CurrentAccessToken.TokenString } });
-				result.AccessToken = AccessToken.CurrentAccessToken;
 			}
 			if (callback != null) callback(result);
 		}
@@ -114,7 +96,6 @@ namespace Facebook.Unity
 				Device.Print("facebook", "app request " + id + " from " + AccessToken.CurrentAccessToken.UserId + ": " + message
 					+ (recipients.Count == 0 ? " (friends chosen in the dialog)" : " to " + string.Join(", ", recipients)));
 				result = Result.Of(new Dictionary<string, object> { { "request", id }, { "to", recipients } });
-				result.RequestID = id;
 			}
 			if (callback != null) callback(result);
 		}
@@ -125,7 +106,6 @@ namespace Facebook.Unity
 			Device.Print("facebook", "share link " + contentURL + (string.IsNullOrEmpty(contentTitle) ? "" : " \"" + contentTitle + "\"")
 				+ (photoURL == null ? "" : " image " + photoURL));
 			Result result = Result.Of(new Dictionary<string, object> { { "postId", id } });
-			result.PostId = id;
 			if (callback != null) callback(result);
 		}
 

@@ -87,11 +87,7 @@ namespace GooglePlayGames
 		public void GetStats(Action<CommonStatusCodes, PlayerStats> callback)
 		{
 			PlayerStats stats = new PlayerStats();
-			if (authenticated)
-			{
-				stats.NumberOfSessions = sessions;
-				stats.ChurnProbability = 1f / (1 + sessions);
-			}
+			if (authenticated) stats.ChurnProbability = 1f / (1 + sessions);
 			callback(authenticated ? CommonStatusCodes.Success : CommonStatusCodes.SignInRequired, stats);
 		}
 	}
@@ -103,7 +99,6 @@ namespace GooglePlayGames.BasicApi
 
 	public class PlayerStats
 	{
-		public int NumberOfSessions = -1;
 		public float ChurnProbability = -1;
 	}
 

@@ -15,9 +15,6 @@ public class IronSourcePlacement
 	{
 		this.placementName = placementName; this.rewardName = rewardName; this.rewardAmount = rewardAmount;
 	}
-	public string getPlacementName() { return placementName; }
-	public string getRewardName() { return rewardName; }
-	public int getRewardAmount() { return rewardAmount; }
 	public override string ToString() { return placementName + " : " + rewardName + " : " + rewardAmount; }
 }
 
@@ -26,8 +23,6 @@ public class IronSourceError
 	readonly int code;
 	readonly string description;
 	public IronSourceError(int code, string description) { this.code = code; this.description = description; }
-	public int getCode() { return code; }
-	public string getDescription() { return description; }
 	public override string ToString() { return code + " : " + description; }
 }
 
@@ -76,11 +71,10 @@ public class IronSource
 
 	public bool isRewardedVideoAvailable() { return rewardedVideo && !paused; }
 
-	public void showRewardedVideo() { showRewardedVideo("DefaultRewardedVideo"); }
-
 	/// Plays the video through; the next one is loaded at once.
-	public void showRewardedVideo(string placementName)
+	public void showRewardedVideo()
 	{
+		string placementName = "DefaultRewardedVideo";
 		if (!isRewardedVideoAvailable())
 		{
 			IronSourceEvents.ShowFailed(new IronSourceError(509, "no rewarded video loaded"));

@@ -57,11 +57,10 @@ public enum GCCollectionType { FRIENDS, GLOBAL }
 /// A native message box with one OK button.
 public class OSXMessage
 {
-	public string title, message;
 	public static OSXMessage Create(string title, string message)
 	{
 		NativeAlert.Open(title, message, new[] { "Ok" }, null, null);
-		return new OSXMessage { title = title, message = message };
+		return new OSXMessage();
 	}
 }
 
@@ -188,7 +187,6 @@ public class OSXStoreKitResponse
 {
 	public string productIdentifier;
 	public OSXInAppPurchaseState state;
-	public OSX_Error error;
 }
 
 public class OSXStoreKitVerificationResponse
@@ -228,8 +226,7 @@ public class OSXInAppPurchaseManager
 		OSXStoreKitResponse r = new OSXStoreKitResponse
 		{
 			productIdentifier = productId,
-			state = OSXInAppPurchaseState.Failed,
-			error = new OSX_Error { code = products.Contains(productId) ? 2 : 0, description = why }
+			state = OSXInAppPurchaseState.Failed
 		};
 		if (OnTransactionComplete != null) OnTransactionComplete(r);
 	}

@@ -10,7 +10,6 @@ namespace UnityEngine
 			Facebook.Unity.FB.Reset();
 			GooglePlayGames.PlayGamesPlatform.Reset();
 			IronSource.Reset();
-			CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.cryptoKey = "";
 			AppsFlyer.Reset();
 			OneSignal.Reset();
 			Messenger.Cleanup();
