@@ -106,6 +106,17 @@ public class StoryTests
 	}
 
 	[Fact]
+	public void ACutsceneWhoseQTEIsMissedGoesOnOnceAndSpendsOneEnergy()
+	{
+		using (Play play = At(1, 1, 11))
+		{
+			play.Do("wait 10");
+			Assert.Equal(2, play.Player.Scene);
+			Assert.Equal(149, play.Player.Energie);
+		}
+	}
+
+	[Fact]
 	public void TheViralScreenGoesOnToTheTimeWallWhoseButtonsCountDown()
 	{
 		using (Play play = At(1, 2, 1))
