@@ -40,7 +40,7 @@ public class Chrono : MonoBehaviour {
 
 	private void Display()
 	{
-		float toTime = sec - elapseTime;
+		float toTime = sec - (elapseTime - startTime);
 
 		if ( toTime <= 0 ) {
 			toTime = 0;

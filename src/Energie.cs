@@ -47,7 +47,7 @@ public class Energie : MonoBehaviour {
         SD2.Add("histoire", HistoireGoogleFU.GetInstance().histoire.ToString());
         SD2.Add("chapitre", HistoireGoogleFU.GetInstance().chapitre.ToString());
         SD2.Add("scene", HistoireGoogleFU.GetInstance().scene.ToString());
-        SD2.Add("phrase", HistoireGoogleFU.GetInstance().phrase.ToString());
+        SD2.Add("phrase", HistoireGoogleFU.GetInstance().ecran._PHRASE.ToString());
         SD2.Add("next", HistoireGoogleFU.GetInstance().ecran._NEXT);
         SD2.Add("langue", i18n.GetInstance().GetLangue());
         SD2.Add("influence", MyPlayerPrefs.GetInt("influence_" + HistoireGoogleFU.GetInstance().histoire + "_chapitre_" + HistoireGoogleFU.GetInstance().chapitre, 0).ToString());

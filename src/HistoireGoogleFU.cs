@@ -285,6 +285,7 @@ public class HistoireGoogleFU : MonoBehaviour
 
 		EnergieScript.Decrease(delegate (SortedDictionary<string,string> SD2) {
             nextInProgress = false;
+            inCutScene = false; // a cutscene is over once its next screen is granted, so it is asked once
             StartCoroutine(nextCallback(SD2));
 		});
 	}
@@ -375,11 +376,7 @@ public class HistoireGoogleFU : MonoBehaviour
     public void ClickOnChoix(int pid)
     {
         tw_off = true;
-        if (pid == 1)
-        {
-            phrase = phrase2;
-        }
-        ecran = H.GetRow("PHRASE_" + chapitre + "_" + scene + "_" + phrase);
+        ecran = H.GetRow("PHRASE_" + chapitre + "_" + scene + "_" + (pid == 1 ? phrase2 : phrase));
         next(ecran);
     }
 
@@ -450,7 +447,6 @@ public class HistoireGoogleFU : MonoBehaviour
                 {
                     ClickOnPnjTexte();
                 }
-                inCutScene = !nextInProgress; // over once its next screen is asked, so it is asked once
             } else if (CutSceneDuration <= 2 && outCutscene == false)
             {
                 outCutscene = true;

@@ -30,6 +30,7 @@ public class Joueur : MonoBehaviour
 		GetWWWCrypt.GetInstance().POST(urlConnect, new SortedDictionary<string, string>(), delegate(SortedDictionary<string, string> SD) {
 			userId = SD["user_id"];
 			Config.GetInstance().Connected = true;
+			GetTimeStamp.GetInstance().elapseTime = GetTimeStamp.GetInstance().secondesBetweenCheckServer + 1; // the server time at once, for the time wall
 		}, delegate() {
 			Invoke("Start", 2);
 		});

@@ -76,6 +76,7 @@ public class MyOBB : MonoBehaviour
                 if (GUI.Button(new Rect(10, 100, 100, 100), "Fetch OBBs"))
                 {
                     GooglePlayDownloader.FetchOBB();
+                    StartCoroutine(WaitAndDisplayPlayBtn());
                 }
             }
         }

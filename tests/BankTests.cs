@@ -118,10 +118,10 @@ public class BankTests
 		}
 	}
 
-	/// The server's player stands on the long story's screen 1/2/3 ("secret,5,wall,>=,3").
+	/// The server's player stands on the long story's screen 1/2/2 ("secret,4,wall,>=,3").
 	static Play LongStoryScreen(int influence)
 	{
-		Play play = Start(150, p => { p.Scene = 2; p.Phrase = 3; p.Influence = influence; });
+		Play play = Start(150, p => { p.Scene = 2; p.Phrase = 2; p.Influence = influence; });
 		play.Do("tap UI/PanelLongStoryExpli/NextBtn", "tap UI/PanelLongStoryExpli/NextBtn");
 		Assert.Contains(T("HISTOIRE_LONGUE_EXPLI_3"), play.Screen);
 		play.Do("tap UI/PanelLongStoryExpli/NextBtn", "wait 1");
@@ -136,7 +136,7 @@ public class BankTests
 			Assert.Contains("PanelLongStory/Expli: " + T("HISTOIRE_LONGUE_PAS_ASSEZ_INFLUENCE"), play.Screen);
 			play.Do("tap UI/PanelLongStory/SecretStoryButton", "wait 1");
 			Assert.Contains("[store] purchase of net.isitlove.cartercorp.gabriel.longstory1 failed", play.Printed());
-			play.Player.SecretPaid.Add("1_2_3");
+			play.Player.SecretPaid.Add("1_2_2");
 			play.Do("wait 15");
 			Assert.Contains("The secret garden, just for us.", play.Screen);
 		}
@@ -217,10 +217,14 @@ public class BankTests
 	[Fact]
 	public void AbBankSetsFreeBuyPaliersAndTheCohortsProducts()
 	{
-		using (Play play = Start(150))
+		using (Play play = Start(150, p => p.UserId = "2")) // the server puts its second player in cohort 2
 		{
 			Config c = Config.GetInstance();
-			var sd = new SortedDictionary<string, string> { { "freebuy", "1" }, { "max_nrj", "200" }, { "palier6", "60" }, { "cohorte", "2" } };
+			Assert.Equal("b", c.abBanque);
+			play.Printed();
+			play.Do("tap UI/PanelBankPopup/container/Pack2");
+			Assert.Contains("purchase of net.isitlove.cartercorp.gabriel.inapp2b failed", play.Printed());
+			var sd = new SortedDictionary<string, string> { { "freebuy", "1" }, { "max_nrj", "200" }, { "palier6", "60" } };
 			for (int i = 0; i <= 5; i++) sd["palier" + i] = (i * 10).ToString();
 			sd["palier_early"] = "99";
 			c.CallbackGetAbBanque(sd);
@@ -228,10 +232,6 @@ public class BankTests
 			Assert.Equal(200, c.MaxNrj);
 			Assert.Equal(new[] { 0, 10, 20, 30, 40, 50, 60, 8000 }, c.BanquePalierEnergie);
 			Assert.Equal(99, c.BanquePalierEnergieEarlybird);
-			Assert.Equal("b", c.abBanque);
-			play.Printed();
-			play.Do("tap UI/PanelBankPopup/container/Pack2");
-			Assert.Contains("purchase of net.isitlove.cartercorp.gabriel.inapp2b failed", play.Printed());
 			c.CallbackGetAbBanque(new SortedDictionary<string, string> { { "cohorte", "3" }, { "freebuy", "0" } });
 			Assert.Equal("c", c.abBanque);
 			Assert.True(c.freeBuy);

@@ -60,15 +60,11 @@ public class LinksTests
 	[Fact]
 	public void RaterOpensAfterThePlayTimeAndRatesOrMails()
 	{
-		using (Play play = new Play())
+		using (Play play = new Play(player: p => { p.Chapitre = 2; p.Scene = 5; p.ChapitreReached = 2; }))
 		{
 			PlayerPrefs.SetString("rater", "0"); // a later session
 			Object.FindObjectOfType<Rater>().playTimer = 5;
-			play.Do("wait 5");
-			// The story stand-in holds no screen past the tutorial: the story is placed there.
-			HistoireGoogleFU.GetInstance().chapitre = 2;
-			HistoireGoogleFU.GetInstance().scene = 5;
-			play.Do("wait 6");
+			play.Do("wait 7");
 			Assert.Contains("panel UI/PanelRater in", play.Screen);
 			play.Printed();
 			play.Do("tap UI/PanelRater/RateBtn", "tap UI/PanelRater/MailBtn", "wait 1");

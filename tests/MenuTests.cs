@@ -79,6 +79,9 @@ public class MenuTests
 		{
 			Menu(play, "WheelBtn");
 			Assert.Contains("PanelWheel/Chrono: 04:5", play.Screen);
+			play.Do("wait 60", "tap UI/PanelWheel/CloseBtn");
+			Menu(play, "WheelBtn"); // a new game counts its own delay
+			Assert.Contains("PanelWheel/Chrono: 04:5", play.Screen);
 			int gain = play.Player.WheelGain;
 			play.Do("tap UI/PanelWheel/LaunchBtn", "wait 7");
 			Assert.Contains("You won " + gain + " energy!", play.Screen);
@@ -144,6 +147,11 @@ public class MenuTests
 	[Fact]
 	public void SponsorCodeIsSentAndShownReadOnlyNextTime()
 	{
+		using (Play play = new Play())
+		{
+			Menu(play, "SponsorBtn").Do("type UI/PanelParrain/InputField " + UniqueId.GetUniqueIdShort(), "tap UI/PanelParrain/SaveBtn", "wait 1");
+			Assert.Equal("", play.Player.Parrain); // one's own code is refused
+		}
 		using (Play play = new Play())
 		{
 			Friend("godfather");

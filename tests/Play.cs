@@ -26,8 +26,9 @@ public sealed class Play : IDisposable
 			player(p);
 		}
 		Console.SetOut(printed);
-		// a fresh start of the app: the translator is made anew from the prefs and the system language
+		// a fresh start of the app: the translator is made anew from the prefs and the system language, the server time is unknown
 		typeof(i18n).GetField("Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(GetTimeStamp).GetField("lastServerTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
 		Scenes.Register(new Settings { Server = Server.Url, Autoplay = autoplay });
 		Engine.LoadScene(scene);
 	}

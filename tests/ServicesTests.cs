@@ -183,15 +183,16 @@ public class ServicesTests
 	{
 		using (Play play = new Play("obb"))
 		{
-			play.Do("wait 1", "gui Fetch OBBs");
-			Assert.Contains("gui label: Main = ... NOT AVAILABLE", play.Screen);
-			Assert.Contains("[store] fetching the expansion files", play.Printed());
 			string obb = Path.Combine(Application.persistentDataPath, "obb");
-			Directory.CreateDirectory(obb);
-			File.WriteAllText(Path.Combine(obb, "main.1.game.obb"), "");
-			try { play.Do("wait 1"); Engine.LoadScene("obb"); play.Do("wait 1"); }
+			try
+			{
+				play.Do("wait 1");
+				Assert.Contains("gui label: Main = ... NOT AVAILABLE", play.Screen);
+				play.Do("gui Fetch OBBs", "wait 2");
+				Assert.Contains("[store] fetching the expansion files", play.Printed());
+			}
 			finally { Directory.Delete(obb, true); }
-			Assert.Contains("gui label: Main = .../main.1.game.obb", play.Screen);
+			Assert.Contains("gui label: Main = .../main.1.obb", play.Screen);
 			Assert.DoesNotContain("Fetch OBBs", play.Screen);
 		}
 		Device.Platform = RuntimePlatform.OSXPlayer;

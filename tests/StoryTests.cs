@@ -117,13 +117,37 @@ public class StoryTests
 	}
 
 	[Fact]
-	public void TheViralScreenGoesOnToTheTimeWallWhoseButtonsCountDown()
+	public void ACutsceneOrAChoiceRefusedForLackOfEnergyGoesOnAsPlayedOnceEnergyComes()
+	{
+		using (Play play = new Play(energy: 0, player: p => p.Phrase = 11))
+		{
+			play.Do("wait 10");
+			Assert.Contains(T("PAS_ASSEZ_ENERGIE"), play.Printed());
+			play.Player.EnergieBonus = 20;
+			play.Do("wait 1");
+			Assert.Equal(2, play.Player.Scene);
+			Assert.Equal(19, play.Player.EnergieBonus);
+		}
+		using (Play play = new Play(energy: 0, player: p => p.Phrase = 4))
+		{
+			play.Do("wait 2", "tap UI/Interface/PnjChoix/PnjTexteChoix2", "dialog OK");
+			play.Player.EnergieBonus = 20;
+			play.Do("tap UI/Interface/PnjChoix/PnjTexteChoix1", "wait 3");
+			Assert.Contains("PnjTexte/Text: Alice smiles at you.", play.Screen);
+		}
+	}
+
+	[Fact]
+	public void TheViralScreenShowsItsTextAndTheTimeWallCountsFromTheServerTimeAtOnce()
 	{
 		using (Play play = At(1, 2, 1))
 		{
-			play.Do("wait 11"); // the server time is known (asked every 10 s)
+			play.Do("wait 2");
 			Assert.Contains("PnjViral/Text: Share the story with your friends!", play.Screen);
-			play.Do("tap UI/Interface/PnjViral", "wait 2");
+		}
+		using (Play play = At(2, 5, 2))
+		{
+			play.Do("wait 2"); // the wall shows before the first periodic ask of the server time
 			Assert.Contains("PnjTime/Text: Come back a little later.", play.Screen);
 			Assert.Contains("Progress: " + T("TIME_CONSUMING_FILLEUL").Replace("{X}", "0").Replace("{Y}", "5"), play.Screen);
 			Text chrono = GameObject.Find("UI/Interface/PnjTime/WaitBtn/Chrono").GetComponent<Text>();
@@ -235,7 +259,7 @@ public class StoryTests
 			config.ChapitreMax = 1;
 			Refused(play, "FIN_ACTUELLE_HISTOIRE");
 		}
-		using (Play play = At(2, 1, 2))
+		using (Play play = At(2, 5, 3))
 		{
 			play.Do("wait 3");
 			Refused(play, "FIN_ACTUELLE_HISTOIRE");

@@ -143,7 +143,7 @@ namespace GameServer
 					if (!ok) r.Add("version_url", game.GetProperty("version_url").GetString());
 					break;
 				case "ab_get":
-					r.Add("cohorte", 1);
+					r.Add("cohorte", 1 + (int.Parse(p.UserId) - 1) % 3); // players spread over cohorts 1 to 3 by user id
 					if (abKey != "bank") break;
 					r.Add("freebuy", p.FreeBuyUsed ? 1 : 0);
 					r.Add("max_nrj", G("max_nrj"));
@@ -213,9 +213,13 @@ namespace GameServer
 					r.Add("faq", (faq.TryGetProperty(langue, out JsonElement list) ? list : faq.GetProperty("EN")).GetRawText());
 					break;
 				case "addparrain":
-					p.Parrain = f["ParrainId"];
-					r.Add("ok", Players.Values.Any(o => ShortId(o.LongId) == p.Parrain && o != p) ? 1 : 0);
+				{
+					// only another player's code is kept: it counts one friend for that player
+					bool known = Players.Values.Any(o => ShortId(o.LongId) == f["ParrainId"] && o != p);
+					if (known) p.Parrain = f["ParrainId"];
+					r.Add("ok", known ? 1 : 0);
 					break;
+				}
 				case "nb_filleuls":
 					r.Add("nb", Players.Values.Count(o => o.Parrain == ShortId(p.LongId)));
 					break;

@@ -1,6 +1,7 @@
-// Stand-in for the Unity engine's WWW and WWWForm: real HTTP, done at once so that runs stay deterministic.
+// Stand-in for the Unity engine's WWW and WWWForm: real HTTP (and file:// reads), done at once so that runs stay deterministic.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net.Http;
 using System.Text;
 
@@ -31,6 +32,7 @@ namespace UnityEngine
 			this.url = url;
 			try
 			{
+				if (url.StartsWith("file://")) { bytes = File.ReadAllBytes(url.Substring(7)); return; }
 				HttpResponseMessage r = form == null ? client.GetAsync(url).GetAwaiter().GetResult()
 					: client.PostAsync(url, new FormUrlEncodedContent(form.fields)).GetAwaiter().GetResult();
 				bytes = r.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();

@@ -21,8 +21,12 @@ public static class GooglePlayDownloader
 		return Directory.GetFiles(expansionFilePath, "main.*.obb").OrderBy(f => f).FirstOrDefault();
 	}
 
+	/// Does what the store's download does: the main OBB (blank here) lands in the expansion folder.
 	public static void FetchOBB()
 	{
-		Device.Print("store", "fetching the expansion files into " + GetExpansionFilePath());
+		string folder = GetExpansionFilePath();
+		Device.Print("store", "fetching the expansion files into " + folder);
+		Directory.CreateDirectory(folder);
+		File.WriteAllBytes(Path.Combine(folder, "main.1.obb"), new byte[0]);
 	}
 }
