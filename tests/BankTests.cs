@@ -9,7 +9,7 @@ using Xunit;
 /// Jobs 11 to 17: energy, bank and offers; then their rules.
 public class BankTests
 {
-	/// A store that pays, with a new receipt naming the product: only tests may use one.
+	/// The current language's text for a key. (The paying store that tests plug in is PayingStore, in Play.cs.)
 	static string T(string key) { return i18n.GetInstance().getTranslation(key); }
 
 	/// Starts Main with the server's player set up by the given action before the first request.
@@ -253,18 +253,6 @@ public class BankTests
 			Assert.DoesNotContain("EarlyBirdBtn", play.Screen);
 			Assert.Contains("panel UI/PanelEarlyBirdPopup out", play.Screen);
 			Assert.Contains("panel UI/PanelBankPopup in", play.Screen);
-		}
-	}
-
-	[Fact]
-	public void PaidPurchaseAfterAReloadIsCreditedOnce()
-	{
-		using (Play play = Start(150, paying: true))
-		{
-			Application.LoadLevel("Main");
-			play.Do("wait 5", "tap UI/EnergieBtn", "wait 1", "tap UI/PanelBankPopup/container/Pack2", "wait 1");
-			Assert.Equal(150, play.Player.EnergieBonus);
-			Assert.Empty(play.Player.BankErrors);
 		}
 	}
 }

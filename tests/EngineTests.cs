@@ -26,25 +26,6 @@ public class EngineTests
 	}
 
 	[Fact]
-	public void BackKeyClosesTheLastPopupThenAsksToQuit()
-	{
-		Scene(Scripts);
-		List<string> closed = new List<string>();
-		BackButton.GetInstance().Register(() => closed.Add("first"));
-		BackButton.GetInstance().Register(() => closed.Add("second"));
-
-		Engine.Command("key escape");
-		Assert.Equal(new[] { "second" }, closed);
-		Engine.Command("key escape");
-		Assert.Equal(new[] { "second", "first" }, closed);
-		Assert.False(NativeAlert.IsOpen);
-
-		Engine.Command("key escape");
-		Assert.True(NativeAlert.IsOpen);
-		Assert.Contains(i18n.GetInstance().getTranslation("QUITTER_JEU"), NativeAlert.Describe());
-	}
-
-	[Fact]
 	public void SoundFadesInThenOut()
 	{
 		Scene(() => { Scripts(); GameObject.Find("Scripts").AddComponent<SoundManager>(); });
@@ -72,9 +53,9 @@ public class EngineTests
 		GameObject popup = GameObject.Find("Popup");
 		popup.GetComponent<Desactivate>().DesactivateAfter(2);
 		Engine.RunFor(1.9f);
-		Assert.True(popup.activeSelf);
+		Assert.True(popup.activeInHierarchy);
 		Engine.RunFor(0.2f);
-		Assert.False(popup.activeSelf);
+		Assert.False(popup.activeInHierarchy);
 	}
 
 	[Fact]

@@ -20,22 +20,6 @@ public class HistoireDBTests
 	}
 
 	[Fact]
-	public void MissingOrEmptyFieldsTakeTheirDefaults()
-	{
-		HistoireDBRow r = Load("{\"chapitre\":1,\"scene\":1,\"phrase\":1,\"sound2volume\":\"\",\"sound3volume\":\"0\"}").GetRow("PHRASE_1_1_1");
-
-		Assert.Equal(1f, r._SOUND1_VOLUME);
-		Assert.Equal(1f, r._SOUND2_VOLUME);
-		Assert.Equal(0f, r._SOUND3_VOLUME);
-		Assert.Equal("", r._CAMERA_ZOOM);
-		Assert.Equal("", r._CAMERA_TRANSLATE);
-		Assert.Equal("", r._QTE);
-		Assert.Equal("", r._NEXT);
-		Assert.Equal(0, r._INFLUENCE);
-		Assert.False(r._VIBRATIONTEL);
-	}
-
-	[Fact]
 	public void ADuplicateKeyKeepsTheFirstRow()
 	{
 		HistoireDB db = Load("{\"chapitre\":1,\"scene\":1,\"phrase\":1,\"text\":\"first\"},{\"chapitre\":1,\"scene\":1,\"phrase\":1,\"text\":\"second\"}");

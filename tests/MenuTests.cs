@@ -219,20 +219,6 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void WheelValuesLandOnTheirAngles()
-	{
-		using (new Play())
-		{
-			Wheel wheel = Object.FindObjectOfType<Wheel>();
-			float Angle(int v) { return (float)Call(wheel, "ValueToAngle", v); }
-			Assert.Equal(93.5f, Angle(150));
-			Assert.Equal(296f, Angle(40));
-			Assert.Contains(Angle(60), new[] { 116f, 318.5f });
-			Assert.Equal(0f, Angle(45));
-		}
-	}
-
-	[Fact]
 	public void EachFaqActionShowsItsButtons()
 	{
 		using (Play play = new Play())

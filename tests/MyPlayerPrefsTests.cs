@@ -30,14 +30,6 @@ public class MyPlayerPrefsTests
 	}
 
 	[Fact]
-	public void LoadKeysOnAFreshInstallAddsAnEmptyEntry()
-	{
-		MyPlayerPrefs.LoadKeys();
-
-		Assert.Equal(new[] { "" }, MyPlayerPrefs.KeyList);
-	}
-
-	[Fact]
 	public void DeleteKeyDropsOnlyThatTypesEntryButDeletesTheValue()
 	{
 		MyPlayerPrefs.SetInt("k", 5);

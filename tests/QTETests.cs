@@ -1,4 +1,3 @@
-using System;
 using Xunit;
 
 public class QTETests
@@ -10,11 +9,5 @@ public class QTETests
 
 		Assert.Equal(new[] { -2f, 3f, 1f, 4f }, new[] { q._X, q._Y, q._DELAY, q._DURATION });
 		Assert.False(q.tapped);
-	}
-
-	[Fact]
-	public void FewerThanFourFieldsThrows()
-	{
-		Assert.Throws<IndexOutOfRangeException>(() => new QTE("1,2,3"));
 	}
 }

@@ -78,10 +78,10 @@ public class StoryTests
 		using (Play play = At(1, 1, 8))
 		{
 			play.Do("wait 2");
-			Assert.True(Config.GetInstance().timerBar.activeSelf);
-			Assert.False(Config.GetInstance().timerRedScreen.activeSelf);
+			Assert.True(Config.GetInstance().timerBar.activeInHierarchy);
+			Assert.False(Config.GetInstance().timerRedScreen.activeInHierarchy);
 			play.Do("wait 6");
-			Assert.True(Config.GetInstance().timerRedScreen.activeSelf);
+			Assert.True(Config.GetInstance().timerRedScreen.activeInHierarchy);
 			Assert.Contains("[sound] play coeur on Sound_ui", play.Printed());
 			play.Do("wait 4");
 			Assert.Equal(13, play.Player.Phrase);

@@ -49,11 +49,6 @@ namespace GameServer
 			return s;
 		}
 
-		public void Stop()
-		{
-			listener.Close();
-		}
-
 		async Task Loop()
 		{
 			while (listener.IsListening)

@@ -14,7 +14,7 @@ namespace UnityEngine
 		public override string ToString() { return text; }
 	}
 
-	public enum TextureFormat { Alpha8, RGB24, RGBA32, ARGB32 }
+	public enum TextureFormat { RGB24 }
 
 	public class Texture : Object
 	{
@@ -31,8 +31,6 @@ namespace UnityEngine
 		public void ReadPixels(Rect source, int x, int y, bool mipmaps) { }
 		public void Apply() { }
 		public bool Resize(int w, int h) { width = w; height = h; return true; }
-		public Color[] GetPixels() { return new Color[width * height]; }
-		public void SetPixels(Color[] colors) { }
 
 		/// Reads the size of a PNG; anything else gives a 1x1 image.
 		public static Texture2D FromPng(byte[] data)
@@ -154,7 +152,7 @@ namespace UnityEngine
 		public static bool pause;
 	}
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { UpperLeft }
 
 	public class GUIStyleState { public Color textColor; }
 	public class GUIStyle

@@ -37,7 +37,8 @@ namespace UnityEngine
 		/// Marks a tree as a prefab asset: outside the scene, never run; Instantiate copies it into the scene.
 		public static GameObject Prefab(GameObject go) { go.prefab = true; return go; }
 
-		public static void Reset()
+		/// Forgets the whole run, plugins included: for the tests alone.
+		internal static void Reset()
 		{
 			foreach (GameObject g in objects.ToArray()) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
 			objects.Clear(); coroutines.Clear(); toDestroy.Clear(); scenes.Clear();

@@ -60,7 +60,6 @@ namespace UnityEngine
 		public static Color white { get { return new Color(1, 1, 1, 1); } }
 		public static Color green { get { return new Color(0, 1, 0, 1); } }
 		public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1); } }
-		public static Color Lerp(Color x, Color y, float t) { t = Mathf.Clamp01(t); return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t); }
 		public static bool operator ==(Color x, Color y) { return x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a; }
 		public static bool operator !=(Color x, Color y) { return !(x == y); }
 		public override bool Equals(object o) { return o is Color && this == (Color)o; }
@@ -90,7 +89,6 @@ namespace UnityEngine
 		public static float Floor(float f) { return (float)Math.Floor(f); }
 		public static float Round(float f) { return (float)Math.Round(f); }
 		public static float Sin(float f) { return (float)Math.Sin(f); }
-		public static float Sign(float f) { return f >= 0 ? 1 : -1; }
 		public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
 		public static float Clamp01(float v) { return Clamp(v, 0, 1); }
 		public static bool Approximately(float a, float b) { return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8); }

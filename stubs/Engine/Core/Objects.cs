@@ -64,7 +64,6 @@ namespace UnityEngine
 			foreach (Type t in types) if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
 		}
 
-		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy { get { return !destroyed && active && !prefab && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 
 		public void SetActive(bool value)

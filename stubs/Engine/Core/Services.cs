@@ -66,7 +66,6 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static int targetFrameRate;
-		public static bool isPlaying { get { return true; } }
 		public static RuntimePlatform platform { get { return Device.Platform; } }
 		public static SystemLanguage systemLanguage { get { return Device.Language; } }
 		public static string loadedLevelName { get { return Engine.currentScene; } }
@@ -160,7 +159,7 @@ namespace UnityEngine
 		public static int width = 720, height = 1280;
 	}
 
-	public enum KeyCode { None, Escape, Space, Return }
+	public enum KeyCode { Escape }
 
 	public static class Input
 	{
@@ -206,7 +205,7 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine.Analytics
 {
-	public enum AnalyticsResult { Ok, NotInitialized }
+	public enum AnalyticsResult { Ok }
 	public static class Analytics
 	{
 		public static AnalyticsResult CustomEvent(string name, System.Collections.Generic.IDictionary<string, object> data = null)

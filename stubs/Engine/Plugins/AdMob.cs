@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace GoogleMobileAds.Api
 {
-	public enum Gender { Unknown, Male, Female }
+	public enum Gender { Female }
 
 	public class AdRequest
 	{

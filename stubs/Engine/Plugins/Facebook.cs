@@ -3,8 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Text;
-using Facebook.MiniJSON;
+using System.Text.Json;
 using UnityEngine;
 
 namespace Facebook.Unity
@@ -29,7 +28,7 @@ namespace Facebook.Unity
 		public override string ToString() { return RawResult; }
 
 		/// A result whose raw form is the JSON of the given fields.
-		internal static Result Of(Dictionary<string, object> fields) { return new Result { RawResult = Json.Serialize(fields) }; }
+		internal static Result Of(Dictionary<string, object> fields) { return new Result { RawResult = JsonSerializer.Serialize(fields) }; }
 	}
 
 	public class AccessToken
@@ -112,13 +111,13 @@ namespace Facebook.Unity
 		public static void LogPurchase(float logPurchase, string currency, Dictionary<string, object> parameters = null)
 		{
 			Device.Print("facebook", "purchase " + logPurchase.ToString(CultureInfo.InvariantCulture) + " " + currency
-				+ (parameters == null ? "" : " " + Json.Serialize(parameters)));
+				+ (parameters == null ? "" : " " + JsonSerializer.Serialize(parameters)));
 		}
 
 		public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
 		{
 			Device.Print("facebook", "event " + logEvent + (valueToSum.HasValue ? " " + valueToSum.Value.ToString(CultureInfo.InvariantCulture) : "")
-				+ (parameters == null || parameters.Count == 0 ? "" : " " + Json.Serialize(parameters)));
+				+ (parameters == null || parameters.Count == 0 ? "" : " " + JsonSerializer.Serialize(parameters)));
 		}
 
 		public static class Mobile
@@ -136,62 +135,6 @@ namespace Facebook.Unity
 
 namespace Facebook.MiniJSON
 {
-	/// JSON text of dictionaries, lists, strings, numbers, booleans and null.
-	public static class Json
-	{
-		public static string Serialize(object value)
-		{
-			StringBuilder b = new StringBuilder();
-			Write(b, value);
-			return b.ToString();
-		}
-
-		static void Write(StringBuilder b, object v)
-		{
-			if (v == null) b.Append("null");
-			else if (v is string) Quote(b, (string)v);
-			else if (v is bool) b.Append((bool)v ? "true" : "false");
-			else if (v is System.Collections.IDictionary)
-			{
-				b.Append('{');
-				bool first = true;
-				foreach (System.Collections.DictionaryEntry e in (System.Collections.IDictionary)v)
-				{
-					if (!first) b.Append(',');
-					first = false;
-					Quote(b, e.Key.ToString());
-					b.Append(':');
-					Write(b, e.Value);
-				}
-				b.Append('}');
-			}
-			else if (v is System.Collections.IEnumerable)
-			{
-				b.Append('[');
-				bool first = true;
-				foreach (object o in (System.Collections.IEnumerable)v)
-				{
-					if (!first) b.Append(',');
-					first = false;
-					Write(b, o);
-				}
-				b.Append(']');
-			}
-			else if (v is IConvertible && ((IConvertible)v).GetTypeCode() != TypeCode.Char && ((IConvertible)v).GetTypeCode() != TypeCode.Object)
-				b.Append(Convert.ToString(v, CultureInfo.InvariantCulture));
-			else Quote(b, v.ToString());
-		}
-
-		static void Quote(StringBuilder b, string s)
-		{
-			b.Append('"');
-			foreach (char c in s)
-			{
-				if (c == '"' || c == '\\') b.Append('\\').Append(c);
-				else if (c < ' ') b.Append("\\u").Append(((int)c).ToString("x4"));
-				else b.Append(c);
-			}
-			b.Append('"');
-		}
-	}
+	/// The scripts import this namespace and use nothing from it.
+	internal static class Unused { }
 }

@@ -51,8 +51,8 @@ public class OSX_AcheivmentProgressResult : OSX_Result
 	public OSX_AcheivmentProgressResult(AchievementTemplate info) : base(info != null) { this.info = info; }
 }
 
-public enum GCBoardTimeSpan { TODAY, WEEK, ALL_TIME }
-public enum GCCollectionType { FRIENDS, GLOBAL }
+public enum GCBoardTimeSpan { TODAY, ALL_TIME }
+public enum GCCollectionType { GLOBAL }
 
 /// A native message box with one OK button.
 public class OSXMessage
@@ -124,7 +124,7 @@ public static class OSXGameCenterManager
 	{
 		List<KeyValuePair<long, DateTime>> list;
 		if (player == null || !scores.TryGetValue(id, out list)) return null;
-		DateTime since = span == GCBoardTimeSpan.TODAY ? DateTime.Today : span == GCBoardTimeSpan.WEEK ? DateTime.Now.AddDays(-7) : DateTime.MinValue;
+		DateTime since = span == GCBoardTimeSpan.TODAY ? DateTime.Today : DateTime.MinValue;
 		List<long> kept = list.Where(s => s.Value >= since).Select(s => s.Key).ToList();
 		return kept.Count == 0 ? null : new GCScore { leaderboardId = id, score = kept.Max(), rank = 1 };
 	}

@@ -1,9 +1,9 @@
 // The plugin stand-ins' run state: forgets it all, as Engine.Reset does for the engine (tests).
 namespace UnityEngine
 {
-	public static class Plugins
+	internal static class Plugins
 	{
-		public static void Reset()
+		internal static void Reset()
 		{
 			Prime31.EtceteraAndroidManager.Reset();
 			Unibill.Unibiller.Reset();

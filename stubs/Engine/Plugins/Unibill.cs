@@ -13,7 +13,7 @@ namespace Unibill
 {
 	public enum UnibillState { SUCCESS, SUCCESS_WITH_ERRORS, CRITICAL_ERROR }
 
-	public enum PurchaseFailureReason { BILLING_UNAVAILABLE, ITEM_UNAVAILABLE }
+	public enum PurchaseFailureReason { BILLING_UNAVAILABLE }
 
 	public class PurchasableItem
 	{
@@ -56,7 +56,7 @@ namespace Unibill
 		static List<PurchasableItem> items = new List<PurchasableItem>();
 		public static string[] Errors { get; private set; } = new string[0];
 
-		/// Reads the inventory (plus the given products, if any) and raises onBillerReady.
+		/// Reads the inventory and raises onBillerReady (the scripts pass no extra products).
 		public static void Initialise(IEnumerable<PurchasableItem> extraProducts)
 		{
 			List<string> errors = new List<string>();
@@ -80,7 +80,6 @@ namespace Unibill
 				}
 				catch (Exception e) { errors.Add("unibillInventory.json: " + e.Message); }
 			}
-			if (extraProducts != null) items.AddRange(extraProducts);
 			Errors = errors.ToArray();
 			UnibillState state = items.Count == 0 ? UnibillState.CRITICAL_ERROR : errors.Count > 0 ? UnibillState.SUCCESS_WITH_ERRORS : UnibillState.SUCCESS;
 			Debug.Log("Unibill: " + items.Count + " products, " + state);

@@ -7,7 +7,7 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-	public enum EaseType { easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic, linear }
+	public enum EaseType { easeInQuad, easeOutQuad, easeInOutCubic, linear }
 	public enum LoopType { none, loop }
 
 	static List<iTween> running = new List<iTween>();
@@ -148,9 +148,6 @@ public class iTween : MonoBehaviour
 		{
 			case EaseType.easeInQuad: return t * t;
 			case EaseType.easeOutQuad: return t * (2 - t);
-			case EaseType.easeInOutQuad: return t < 0.5f ? 2 * t * t : 1 - 2 * (1 - t) * (1 - t);
-			case EaseType.easeInCubic: return t * t * t;
-			case EaseType.easeOutCubic: return 1 - (1 - t) * (1 - t) * (1 - t);
 			case EaseType.easeInOutCubic: return t < 0.5f ? 4 * t * t * t : 1 - 4 * (1 - t) * (1 - t) * (1 - t);
 			default: return t;
 		}
