@@ -205,8 +205,10 @@ public class ServicesTests
 		{
 			play.Do("wait 1", "dialog Ok", "gui Report Score LB2", "dialog Ok", "gui Get Score LB 2");
 			Assert.Contains("alert Leader Board your.leaderbord2.id.here: Score: 201", play.Screen);
-			play.Do("dialog Ok", "gui Send Challenge", "gui FriendsLoad examples", "wait 1");
-			Assert.Contains("[games] challenge on your.leaderbord2.id.here", play.Printed());
+			play.Do("dialog Ok", "gui Send Challenge", "gui Send Challenge#2", "gui FriendsLoad examples", "wait 1");
+			string printed = play.Printed();
+			Assert.Contains("[games] challenge on your.leaderbord2.id.here", printed);
+			Assert.Contains("[games] challenge on your.achievement.id1.here", printed);
 			play.Do("gui Back", "wait 1");
 			Assert.Equal("osx_gamecenter", Application.loadedLevelName);
 		}

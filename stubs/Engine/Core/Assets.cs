@@ -181,7 +181,8 @@ namespace UnityEngine
 		public static bool Button(Rect r, string text)
 		{
 			passButtons.Add(text);
-			if (pressed != text) return false;
+			// "gui LABEL" presses the first button with that label, "gui LABEL#N" the Nth of this pass
+			if (pressed != text && pressed != text + "#" + passButtons.Count(b => b == text)) return false;
 			pressed = null;
 			return true;
 		}
