@@ -88,6 +88,16 @@ public static class Scenes
 		return panel.GetComponent<TweenUIPosition>();
 	}
 
+	/// A vertical list in the popup's ScrollView, which scrolls to the selected button.
+	static GameObject List(GameObject popup, string name)
+	{
+		GameObject scroll = Go("ScrollView", popup), list = Go(name, scroll);
+		list.AddComponent<VerticalLayoutGroup>();
+		scroll.AddComponent<ScrollRect>().content = (RectTransform)list.transform;
+		scroll.AddComponent<VerticalScrollToSelected>();
+		return list;
+	}
+
 	static Sprite Spr(string name)
 	{
 		Texture2D t = new Texture2D(256, 256);
@@ -398,11 +408,7 @@ public static class Scenes
 		GameObject chapterPopup = Panel(ui, "PanelChapitre");
 		Txt(chapterPopup, "Title", "CHAPITRE");
 		Btn(chapterPopup, "CloseBtn", "FERMER", chapters.Close);
-		GameObject chapterScroll = Go("ScrollView", chapterPopup);
-		GameObject chapterList = Go("VLG", chapterScroll);
-		chapterList.AddComponent<VerticalLayoutGroup>();
-		chapterScroll.AddComponent<ScrollRect>().content = (RectTransform)chapterList.transform;
-		chapterScroll.AddComponent<VerticalScrollToSelected>();
+		List(chapterPopup, "VLG");
 		chapters.ChapitrePopup = chapterPopup;
 		chapters.ConfirmTextPopup = confirmGO;
 		Btn(menu, "ChapterBtn", "CHANGER_CHAPITRE", chapters.Open, Slide(chapterPopup).PlayForward);
@@ -435,11 +441,7 @@ public static class Scenes
 		GameObject supportPopup = Panel(ui, "PanelSupport");
 		Txt(supportPopup, "Title", "SUPPORT_TITLE");
 		Btn(supportPopup, "CloseBtn", "FERMER", support.Close);
-		GameObject supportScroll = Go("ScrollView", supportPopup);
-		GameObject supportGrid = Go("Grid", supportScroll);
-		supportGrid.AddComponent<VerticalLayoutGroup>();
-		supportScroll.AddComponent<ScrollRect>().content = (RectTransform)supportGrid.transform;
-		supportScroll.AddComponent<VerticalScrollToSelected>();
+		GameObject supportGrid = List(supportPopup, "Grid");
 		GameObject answer = Off(Go("PanelReponse", supportPopup));
 		support.SupportPopup = supportPopup;
 		support.SupportPopupGrid = supportGrid;

@@ -7,11 +7,6 @@ public class MD5 {
 
 	public static string Md5Sum(string text)
 	{
-		byte[] hash = System.Security.Cryptography.MD5.HashData(Encoding.UTF8.GetBytes(text));
-		StringBuilder sb = new StringBuilder(32);
-		foreach (byte b in hash) {
-			sb.Append(b.ToString("x2"));
-		}
-		return sb.ToString();
+		return System.Convert.ToHexStringLower(System.Security.Cryptography.MD5.HashData(Encoding.UTF8.GetBytes(text)));
 	}
 }

@@ -12,6 +12,7 @@ namespace GameServer
 		public Dictionary<string, Dictionary<string, string>> Story = new Dictionary<string, Dictionary<string, string>>();
 		public int ChapitreMax;
 		JsonElement faq, game;
+		byte[] blankPng;
 		static readonly string[] Columns = new[] { "chapitre", "scene", "phrase", "next", "text", "pnj", "type", "var", "influence", "influencecondition", "vibrationtel", "vibrationimage", "imagegain" }
 			.Concat(new[] { "pnj1", "pnj2", "pnj3", "pnj4", "bg1", "bg2", "bg3", "bg4", "fg1", "fg2", "fg3", "fg4" }.SelectMany(l => new[] { l + "img", l + "x", l + "y", l + "fade", l + "translation" }))
 			.Concat(new[] { "sound1", "sound2", "sound3", "sound4", "sound1volume", "sound2volume", "sound3volume", "sound4volume", "camerazoom", "cameratranslate", "qte" }).ToArray();
@@ -27,6 +28,7 @@ namespace GameServer
 			}
 			faq = JsonDocument.Parse(File.ReadAllText(Path.Combine(dir, "faq.json"))).RootElement;
 			game = JsonDocument.Parse(File.ReadAllText(Path.Combine(dir, "game.json"))).RootElement;
+			blankPng = File.ReadAllBytes(Path.Combine(dir, "blank.png")); // every image the server serves
 		}
 
 		int G(string name) { return game.GetProperty(name).GetInt32(); }

@@ -3,12 +3,13 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.Encodings.Web;
+using System.Text.Json;
 using System.Threading.Tasks;
 
 namespace GameServer
@@ -66,7 +67,7 @@ namespace GameServer
 			string path = ctx.Request.Url.AbsolutePath;
 			if (ctx.Request.HttpMethod == "GET" && path.EndsWith(".png"))
 			{
-				Send(ctx, 200, "image/png", BlankPng(16, 16));
+				Send(ctx, 200, "image/png", blankPng);
 				return;
 			}
 			List<KeyValuePair<string, string>> form = ParseForm(new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd());
@@ -133,62 +134,12 @@ namespace GameServer
 
 		public static string Md5(string text)
 		{
-			return Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(text))).ToLowerInvariant();
+			return Convert.ToHexStringLower(MD5.HashData(Encoding.UTF8.GetBytes(text)));
 		}
 
-		public static string Quote(string s)
-		{
-			StringBuilder b = new StringBuilder("\"");
-			foreach (char c in s)
-			{
-				if (c == '"' || c == '\\') b.Append('\\').Append(c);
-				else if (c == '\n') b.Append("\\n");
-				else if (c == '\r') b.Append("\\r");
-				else if (c == '\t') b.Append("\\t");
-				else if (c < ' ') b.Append("\\u").Append(((int)c).ToString("x4"));
-				else b.Append(c);
-			}
-			return b.Append('"').ToString();
-		}
+		static readonly JsonSerializerOptions relaxed = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
-		// A blank (white) image, a valid PNG.
-		public static byte[] BlankPng(int w, int h)
-		{
-			byte[] pixels = new byte[h * (w * 4 + 1)];
-			for (int i = 0; i < pixels.Length; i++) pixels[i] = (byte)(i % (w * 4 + 1) == 0 ? 0 : 255);
-			MemoryStream z = new MemoryStream();
-			using (ZLibStream zs = new ZLibStream(z, CompressionLevel.Optimal, true)) zs.Write(pixels, 0, pixels.Length);
-			MemoryStream png = new MemoryStream();
-			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
-			byte[] ihdr = new byte[13];
-			BigEndian(ihdr, 0, (uint)w);
-			BigEndian(ihdr, 4, (uint)h);
-			ihdr[8] = 8; ihdr[9] = 6;
-			Chunk(png, "IHDR", ihdr);
-			Chunk(png, "IDAT", z.ToArray());
-			Chunk(png, "IEND", new byte[0]);
-			return png.ToArray();
-		}
-
-		static void Chunk(Stream s, string type, byte[] data)
-		{
-			byte[] b = new byte[12 + data.Length];
-			BigEndian(b, 0, (uint)data.Length);
-			Encoding.ASCII.GetBytes(type).CopyTo(b, 4);
-			data.CopyTo(b, 8);
-			uint crc = 0xFFFFFFFF;
-			for (int i = 4; i < 8 + data.Length; i++)
-			{
-				crc ^= b[i];
-				for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
-			}
-			BigEndian(b, 8 + data.Length, ~crc);
-			s.Write(b, 0, b.Length);
-		}
-
-		static void BigEndian(byte[] b, int at, uint v)
-		{
-			b[at] = (byte)(v >> 24); b[at + 1] = (byte)(v >> 16); b[at + 2] = (byte)(v >> 8); b[at + 3] = (byte)v;
-		}
+		/// A JSON string, with the text's characters as they are (only quotes, backslashes and controls escaped).
+		static string Quote(string s) { return JsonSerializer.Serialize(s, relaxed); }
 	}
 }

@@ -252,9 +252,9 @@ public class OSXInAppPurchaseManager
 /// The native share sheet and posts the OSX social manager calls: each answers done(ok, "code,description" on failure).
 public static class OSXNativeSocial
 {
-	public static void ShareMedia(string text, Texture2D texture, Action<bool, string> done) { Post("share", "share sheet", text, texture, done); }
-	public static void TwitterPost(string text, Texture2D texture, Action<bool, string> done) { Post("share", "Twitter", text, texture, done); }
-	public static void FacebookPost(string text, Texture2D texture, Action<bool, string> done) { Post("share", "Facebook", text, texture, done); }
+	public static void ShareMedia(string text, Texture2D texture, Action<bool, string> done) { Post("share sheet", text, texture, done); }
+	public static void TwitterPost(string text, Texture2D texture, Action<bool, string> done) { Post("Twitter", text, texture, done); }
+	public static void FacebookPost(string text, Texture2D texture, Action<bool, string> done) { Post("Facebook", text, texture, done); }
 
 	public static void SendMail(string subject, string body, string recipients, Texture2D texture, Action<bool, string> done)
 	{
@@ -263,10 +263,10 @@ public static class OSXNativeSocial
 		if (done != null) done(ok, ok ? "" : "1,Empty mail");
 	}
 
-	static void Post(string tag, string where, string text, Texture2D texture, Action<bool, string> done)
+	static void Post(string where, string text, Texture2D texture, Action<bool, string> done)
 	{
 		bool ok = !string.IsNullOrEmpty(text) || texture != null;
-		if (ok) Device.Print(tag, where + ": " + text + (texture == null ? "" : " with image " + texture.width + "x" + texture.height));
+		if (ok) Device.Print("share", where + ": " + text + (texture == null ? "" : " with image " + texture.width + "x" + texture.height));
 		if (done != null) done(ok, ok ? "" : "1,Nothing to post");
 	}
 }
