@@ -12,6 +12,7 @@ public class BanqueCallback : MonoBehaviour {
 		if(sku == Config.GetInstance().inAppRoot+"timeconsuming")
 		{
 			HistoireGoogleFU.GetInstance().TimeConsumingTimeStamp = 1;
+			MyPlayerPrefs.SetInt(HistoireGoogleFU.GetInstance().TimeConsumingKey, 1);
 		}
 		else if(sku == Config.GetInstance().inAppRoot+"earlybird")
 		{

@@ -124,6 +124,8 @@ public class HistoireGoogleFU : MonoBehaviour
 	[HideInInspector]public int TimeConsumingTimeStamp;
 	public int TimeConsumingNbFilleulStep = 5;
 	public int TimeConsumingTimeInHours = 20;
+	// the pref holding the end of the wall shown now, so that it is set once
+	public string TimeConsumingKey { get { return "timeconsuming-" + chapitre + "_" + scene + "_" + phrase; } }
     public int TimeConsumingNbFilleul = 0;
 
 	private static HistoireGoogleFU Instance;
@@ -1198,7 +1200,8 @@ public class HistoireGoogleFU : MonoBehaviour
 			
 			PnjNameUILabel.text = "";
 			PnjTimeUILabel.text = ReplaceTokensInString(H.GetRow("PHRASE_" + chapitre + "_" + scene + "_" + phrase)._TEXT);
-			TimeConsumingTimeStamp = GetTimeStamp.GetInstance().GetLastServerTime() + TimeConsumingTimeInHours * 3600;
+			TimeConsumingTimeStamp = MyPlayerPrefs.GetInt(TimeConsumingKey, GetTimeStamp.GetInstance().GetLastServerTime() + TimeConsumingTimeInHours * 3600);
+			MyPlayerPrefs.SetInt(TimeConsumingKey, TimeConsumingTimeStamp);
 			TimeConsumingNbFilleulObjective = TimeConsumingNbFilleul + TimeConsumingNbFilleulStep;
 		} else {
 			// type = histoire_secrete, <index>
