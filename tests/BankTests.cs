@@ -88,7 +88,7 @@ public class BankTests
 		using (Play play = Start(150, p => { p.Chapitre = 2; p.Scene = 5; p.Phrase = 2; }, paying: true))
 		{
 			play.Do("tap UI/Interface/PnjTime/BuyBtn", "wait 1");
-			Engine.LoadScene("Main");
+			Application.LoadLevel("Main");
 			play.Do("wait 5");
 			Assert.True(GameObject.Find("UI/Interface/PnjTime/WaitBtn").GetComponent<Button>().interactable);
 		}

@@ -161,7 +161,7 @@ public class StoryTests
 			Assert.True(GameObject.Find("UI/Interface/PnjTime/FilleulBtn").GetComponent<Button>().interactable);
 			int end = Story.TimeConsumingTimeStamp;
 			System.Threading.Thread.Sleep(1100); // the server's clock moves on
-			Engine.LoadScene("Main"); // the app started again: the wall's end is read back, not set anew
+			Application.LoadLevel("Main"); // the app started again: the wall's end is read back, not set anew
 			play.Do("wait 3");
 			Assert.Equal(end, Story.TimeConsumingTimeStamp);
 		}
