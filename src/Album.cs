@@ -59,7 +59,11 @@ public class Album: MonoBehaviour
             parameters = JSON.Parse((Resources.Load("HISTOIRE/" + HGFInstance.histoireFallback + "_images") as TextAsset).ToString());
             for (int i = 0; i < parameters["images"].Count; ++i)
             {
-                ImagesDebloquables.Add(parameters["images"][i]["name"].Value.ToString(), parameters["images"][i]["chapitre"].AsInt);
+                // The story's own entry wins over the fallback's, under the same chapter limit.
+                if (parameters["images"][i]["chapitre"].AsInt <= Config.GetInstance().ChapitreMax && !ImagesDebloquables.ContainsKey(parameters["images"][i]["name"].Value.ToString()))
+                {
+                    ImagesDebloquables.Add(parameters["images"][i]["name"].Value.ToString(), parameters["images"][i]["chapitre"].AsInt);
+                }
             }
         }
     }

@@ -36,6 +36,7 @@ public class Chrono : MonoBehaviour {
 	{
 		startTime = elapseTime;
 		started = true;
+		end = false;
 	}
 
 	private void Display()
@@ -44,10 +45,11 @@ public class Chrono : MonoBehaviour {
 
 		if ( toTime <= 0 ) {
 			toTime = 0;
-			end = true;
-			if ( callback != null ) {
+			// The callback runs once, when the countdown first reaches zero.
+			if ( callback != null && !end ) {
 				callback();
 			}
+			end = true;
 			if ( DisableAfterTime ) {
 				this.gameObject.SetActive( false );
 			}

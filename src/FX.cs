@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using System.Collections;
 
 public class FX : MonoBehaviour
@@ -86,24 +87,24 @@ public class FX : MonoBehaviour
 		paramsTranslation = param;
 		string s = paramsTranslation[0];
 		float d = 0.0f;
-		try {d = float.Parse(paramsTranslation[1]);}
+		try {d = float.Parse(paramsTranslation[1], CultureInfo.InvariantCulture);}
 			catch(System.Exception e) {throw new System.Exception("translation 1 " + e.Message + " " + s + " " + paramsTranslation[1] + " " + HistoireGoogleFU.GetInstance().chapitre + " " + HistoireGoogleFU.GetInstance().scene + " " + HistoireGoogleFU.GetInstance().phrase);}
 		float t = 0.0f;
-		try {t = float.Parse(paramsTranslation[2]);}
+		try {t = float.Parse(paramsTranslation[2], CultureInfo.InvariantCulture);}
 			catch(System.Exception e) {throw new System.Exception("translation 2 " + e.Message + " " + s + " " + paramsTranslation[2] + " " + HistoireGoogleFU.GetInstance().chapitre + " " + HistoireGoogleFU.GetInstance().scene + " " + HistoireGoogleFU.GetInstance().phrase);}
 		
 		Destination = transform.position;
 		SaveDefaultXY();
 		
-		try {defaultX = float.Parse(paramsTranslation[3]);}
+		try {defaultX = float.Parse(paramsTranslation[3], CultureInfo.InvariantCulture);}
 			catch(System.Exception e) {throw new System.Exception("translation 3 " + e.Message + " " + s + " " + paramsTranslation[3] + " " + HistoireGoogleFU.GetInstance().chapitre + " " + HistoireGoogleFU.GetInstance().scene + " " + HistoireGoogleFU.GetInstance().phrase);}
-		try {defaultY = float.Parse(paramsTranslation[4]);}
+		try {defaultY = float.Parse(paramsTranslation[4], CultureInfo.InvariantCulture);}
 			catch(System.Exception e) {throw new System.Exception("translation 4 " + e.Message + " " + s + " " + paramsTranslation[4] + " " + HistoireGoogleFU.GetInstance().chapitre + " " + HistoireGoogleFU.GetInstance().scene + " " + HistoireGoogleFU.GetInstance().phrase);}
 		
 		Destination = transform.position;
 		SaveDefaultXY();
-		defaultX = float.Parse(paramsTranslation[3]);
-		defaultY = float.Parse(paramsTranslation[4]);
+		defaultX = float.Parse(paramsTranslation[3], CultureInfo.InvariantCulture);
+		defaultY = float.Parse(paramsTranslation[4], CultureInfo.InvariantCulture);
 		transform.position = new Vector3(defaultX,defaultY,transform.position.z);
 		if(s == "horizontalout")
 		{
@@ -130,7 +131,7 @@ public class FX : MonoBehaviour
 	
 	void setPosition(Vector3 p)
 	{
-		this.transform.localPosition = p;
+		this.transform.position = p;
 	}
 	
 	void setLastPosition()

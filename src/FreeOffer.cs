@@ -9,7 +9,7 @@ public class FreeOffer : MonoBehaviour {
 		return instance;
 	}
 
-	void start () {
+	void Start () {
 		instance = this;
 	}
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using UnityEngine.SceneManagement;
 using System.Collections;
 using System.Collections.Generic;
@@ -286,7 +287,6 @@ public class HistoireGoogleFU : MonoBehaviour
         MyGameAnalytics.GetInstance().LogScreen("Story");
 
 		EnergieScript.Decrease(delegate (SortedDictionary<string,string> SD2) {
-            nextInProgress = false;
             inCutScene = false; // a cutscene is over once its next screen is granted, so it is asked once
             StartCoroutine(nextCallback(SD2));
 		});
@@ -297,7 +297,8 @@ public class HistoireGoogleFU : MonoBehaviour
 		// On regarde si le service web est d'accord pour incrementer la phrase
 
 		if(SD2.ContainsKey("ok") && SD2["ok"] == "0") {
-			yield return 1;
+			nextInProgress = false;
+			yield break;
 		}
 		
 		// On peut continuer
@@ -324,6 +325,7 @@ public class HistoireGoogleFU : MonoBehaviour
 		}			
 		
 		// Suite du chargement
+		nextInProgress = false;
 		previousEcran = ecran;
 		chapitre = int.Parse(SD2["chapitre"]);
 		scene = int.Parse(SD2["scene"]);
@@ -521,7 +523,7 @@ public class HistoireGoogleFU : MonoBehaviour
             if (bTimer_choix)
             {
                 // Timer
-                if (!bTimer_ecran_rouge && timer_choix > float.Parse(type[1]) - 4)
+                if (!bTimer_ecran_rouge && timer_choix > float.Parse(type[1], CultureInfo.InvariantCulture) - 4)
                 {
                     bTimer_ecran_rouge = true;
                     Config.GetInstance().timerRedScreen.SetActive(true);
@@ -536,7 +538,7 @@ public class HistoireGoogleFU : MonoBehaviour
                     Config.GetInstance().timerRedScreen.transform.Find("fill").gameObject.GetComponent<TweenUIScale>().PlayForward();
 
                 }
-                if (!bTimer_choix_done && timer_choix > float.Parse(type[1]))
+                if (!bTimer_choix_done && timer_choix > float.Parse(type[1], CultureInfo.InvariantCulture))
                 {
                     ClickTimer(int.Parse(type[type.Length - 1]));
                     bTimer_choix_done = true;
@@ -550,7 +552,7 @@ public class HistoireGoogleFU : MonoBehaviour
                     bTimer_choix = true;
                     Config.GetInstance().timerBar.SetActive(true);
                     Config.GetInstance().timerBar.transform.Find("fill").localScale = new Vector3(1, 1, 1);
-                    Config.GetInstance().timerBar.transform.Find("fill").gameObject.GetComponent<TweenUIScale>().Duration = float.Parse(type[1]);
+                    Config.GetInstance().timerBar.transform.Find("fill").gameObject.GetComponent<TweenUIScale>().Duration = float.Parse(type[1], CultureInfo.InvariantCulture);
                     Config.GetInstance().timerBar.transform.Find("fill").gameObject.GetComponent<TweenUIScale>().PlayForward();
                 }
             }
@@ -734,7 +736,7 @@ public class HistoireGoogleFU : MonoBehaviour
 		}
 		
 		if(translation != "") {
-			translation += "|" + x + "|" + y;
+			translation += "|" + x.ToString(CultureInfo.InvariantCulture) + "|" + y.ToString(CultureInfo.InvariantCulture);
 		}
 		
 		string[] tr = translation.Split('|');
@@ -746,10 +748,10 @@ public class HistoireGoogleFU : MonoBehaviour
 		
 		tr = fade.Split("|".ToCharArray());
 		if(tr[0] == "in") {
-			go.SendMessage("FadeIn", float.Parse(tr[1]));
+			go.SendMessage("FadeIn", float.Parse(tr[1], CultureInfo.InvariantCulture));
 		}
 		else if(tr[0] == "out") {
-			go.SendMessage("FadeOut", float.Parse(tr[1]));
+			go.SendMessage("FadeOut", float.Parse(tr[1], CultureInfo.InvariantCulture));
 		}
 	}
 	
@@ -789,12 +791,12 @@ public class HistoireGoogleFU : MonoBehaviour
 		
         // On remet la camera a la bonne position
 		if(ecran._CAMERA_ZOOM != "") {
-			CameraFX.GetInstance().orthographicSize = float.Parse(ecran._CAMERA_ZOOM);
+			CameraFX.GetInstance().orthographicSize = float.Parse(ecran._CAMERA_ZOOM, CultureInfo.InvariantCulture);
 			CameraFX.GetInstance().MustZoom = true;
 		}
 		if(ecran._CAMERA_TRANSLATE != "") {
 			string[] sz = ecran._CAMERA_TRANSLATE.Split("|"[0]);
-			CameraFX.GetInstance().TranslateFinish = new Vector3(float.Parse(sz[0]), float.Parse(sz[1]), 0);
+			CameraFX.GetInstance().TranslateFinish = new Vector3(float.Parse(sz[0], CultureInfo.InvariantCulture), float.Parse(sz[1], CultureInfo.InvariantCulture), 0);
 			CameraFX.GetInstance().MustTranslate = true;
 		}
 		
@@ -1084,6 +1086,8 @@ public class HistoireGoogleFU : MonoBehaviour
             {
                 cutSceneHideGO[i].SetActive(false);
             }
+            Destroy(CUTSCENE_HAUT);
+            Destroy(CUTSCENE_BAS);
             CUTSCENE_HAUT = Calque.AddCalque(Foregrounds, "FG/noir", "FG", ecran._FG4X, ecran._FG4Y, 4);
             CUTSCENE_BAS = Calque.AddCalque(Foregrounds, "FG/noir", "FG", ecran._FG4X, ecran._FG4Y, 4);
             LaunchEffects(CUTSCENE_HAUT, "in|3", "vertical|11|4", 0, 8, false, "");
@@ -1153,7 +1157,7 @@ public class HistoireGoogleFU : MonoBehaviour
 			
 			inCutScene = true;
 			string[] type = ecran._TYPE.Split(',');
-            CutSceneDuration = float.Parse(type[1]);
+            CutSceneDuration = float.Parse(type[1], CultureInfo.InvariantCulture);
 
             // QTE
             QTEList = new List<QTE>();

@@ -29,7 +29,7 @@ public class InfiniteScroll : MonoBehaviour
         do
         {
             bottonClone = (GameObject)Instantiate(InfiniteGO, new Vector3(
-                InfiniteGO.transform.position.x - width * dir,
+                InfiniteGO.transform.position.x - surface * dir,
                 InfiniteGO.transform.position.y, InfiniteGO.transform.position.z), Quaternion.identity);
             bottonClone.transform.SetParent(transform);
             backgroundPart.AddLast(bottonClone.transform);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 [System.Serializable]
 public class QTE {
@@ -15,10 +16,10 @@ public class QTE {
 	/// </summary>
 	public QTE(string c){
 		string[] split=c.Split(new char[]{','});
-		_X = float.Parse(split[0]);
-		_Y = float.Parse(split[1]);
-		_DELAY = float.Parse(split[2]);
-		_DURATION = float.Parse(split[3]);
+		_X = float.Parse(split[0], CultureInfo.InvariantCulture);
+		_Y = float.Parse(split[1], CultureInfo.InvariantCulture);
+		_DELAY = float.Parse(split[2], CultureInfo.InvariantCulture);
+		_DURATION = float.Parse(split[3], CultureInfo.InvariantCulture);
 		tapped = false;
 	}
 }

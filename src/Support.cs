@@ -129,11 +129,14 @@ public class Support : MonoBehaviour
                     allButtons[i].GetComponent<Button>().colors = colors;
                 }
 
-                nav = SupportPopup.transform.Find("CloseBtn").gameObject.GetComponent<Button>().navigation;
-                nav.selectOnDown = allButtons[0].GetComponent<Button>();
-                SupportPopup.transform.Find("CloseBtn").gameObject.GetComponent<Button>().navigation = nav;
-                // Selects the first question so controller input starts inside the list.
-                EventSystem.current.SetSelectedGameObject(allButtons[0]);
+                if (size > 0)
+                {
+                    nav = SupportPopup.transform.Find("CloseBtn").gameObject.GetComponent<Button>().navigation;
+                    nav.selectOnDown = allButtons[0].GetComponent<Button>();
+                    SupportPopup.transform.Find("CloseBtn").gameObject.GetComponent<Button>().navigation = nav;
+                    // Selects the first question so controller input starts inside the list.
+                    EventSystem.current.SetSelectedGameObject(allButtons[0]);
+                }
                 //fin navigation
 
                 this.OpenPopup();

@@ -49,6 +49,8 @@ public class TimeConsumingChrono : MonoBehaviour
             this.gameObject.transform.parent.GetComponent<Button>().colors = col;
             return;
         }
+        // During the countdown the button waits, even if it was usable while the time was unknown.
+        this.gameObject.transform.parent.GetComponent<Button>().interactable = false;
         strTime = ReadableTime.SecondesToReadableTime((float)secondesAvantFin);
         this.gameObject.GetComponent<Text>().text = strTime;
     }

@@ -22,6 +22,8 @@ public class CameraShake : MonoBehaviour {//Camera Shake
 		if (camTransform == null) {
 			camTransform = GetComponent(typeof(Transform)) as Transform;
 		}
+		// OnEnable ran before camTransform was set, so the rest position is taken here the first time.
+		originalPos = camTransform.localPosition;
 
 		if (cam == null) {
 			cam = Camera.main;

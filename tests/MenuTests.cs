@@ -142,6 +142,17 @@ public class MenuTests
 			foreach (string part in new[] { "Id%20:%20" + SystemInfo.deviceUniqueIdentifier, "Bundle%20:%20net.isitlove.cartercorp.gabriel%20/%20", "OS%20:%20", "Device%20:%20", "H%20:%201/1/1", "Lang%20:%20EN" })
 				Assert.Contains(part, url);
 		}
+		using (Play play = new Play())
+		{
+			try
+			{
+				// the server has no questions yet in Polish: the popup opens empty
+				Menu(play, "LanguageBtn").Do("tap UI/PanelLanguage/PL", "wait 5", "tap UI/MenuBtn", "wait 1", "tap UI/PanelMenu/SupportBtn", "wait 1");
+				Assert.Contains("panel UI/PanelSupport in", play.Screen);
+				Assert.DoesNotContain("Grid/Question", play.Screen);
+			}
+			finally { i18n.GetInstance().setLang("EN"); }
+		}
 	}
 
 	[Fact]

@@ -11,6 +11,11 @@ public class StartTests
 		{
 			play.Do("wait 3");
 			Assert.Equal("accueil", Application.loadedLevelName);
+			// the clouds are laid end to end across the screen
+			Transform clouds = GameObject.Find("Background").transform;
+			Assert.True(clouds.childCount > 2);
+			for (int i = 1; i < clouds.childCount; i++)
+				Assert.Equal(clouds.GetChild(0).GetComponent<SpriteRenderer>().bounds.size.x * i, clouds.GetChild(i).position.x - clouds.GetChild(0).position.x, 3);
 			play.Do("tap UI/PlayBtn", "wait 6");
 			Assert.Equal("Main", Application.loadedLevelName);
 		}

@@ -17,27 +17,37 @@ public class StoryTests
 	[Fact]
 	public void ADialogueTypesOutPlacesItsArtAndTheSecondTapSpendsEnergyAndGoesOn()
 	{
-		using (Play play = new Play())
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE"); // a phone whose decimal separator is a comma
+		try
 		{
-			play.Do("wait 1.5");
-			Assert.Contains("PnjName/Text: Alice", play.Screen);
-			Assert.DoesNotContain("Welcome to the academy.", play.Screen);
-			play.Do("tap UI/Interface/PnjTexte");
-			Assert.Contains("PnjTexte/Text: Welcome to the academy.", play.Screen);
-			Assert.Equal(150, play.Player.Energie);
-			string printed = play.Printed();
-			Assert.Contains("[sound] play theme on Sound1", printed);
-			Assert.Contains("[vibrate]", printed);
-			Assert.Equal("BG", GameObject.Find("Backgrounds").transform.GetChild(0).GetComponent<SpriteRenderer>().sortingLayerName);
-			Transform alice = GameObject.Find("Characters").transform.GetChild(0);
-			Assert.Equal("CH", alice.GetComponent<SpriteRenderer>().sortingLayerName);
-			Assert.NotNull(alice.GetComponent<FX>());
+			using (Play play = new Play())
+			{
+				play.Do("wait 1.5");
+				Assert.Contains("PnjName/Text: Alice", play.Screen);
+				Assert.DoesNotContain("Welcome to the academy.", play.Screen);
+				play.Do("tap UI/Interface/PnjTexte");
+				Assert.Contains("PnjTexte/Text: Welcome to the academy.", play.Screen);
+				Assert.Equal(150, play.Player.Energie);
+				string printed = play.Printed();
+				Assert.Contains("[sound] play theme on Sound1", printed);
+				Assert.Contains("[vibrate]", printed);
+				Assert.Equal("BG", GameObject.Find("Backgrounds").transform.GetChild(0).GetComponent<SpriteRenderer>().sortingLayerName);
+				Transform alice = GameObject.Find("Characters").transform.GetChild(0);
+				Assert.Equal("CH", alice.GetComponent<SpriteRenderer>().sortingLayerName);
+				Assert.NotNull(alice.GetComponent<FX>());
+				// the story's slide (time 1.5) ends where the character was placed; the camera stays where the scene put it
+				play.Do("wait 1");
+				Assert.Equal(new Vector3(0, -2.5f, -0.5f), alice.position);
+				Assert.Equal(new Vector3(0, 0, -10), Camera.main.transform.position);
 
-			play.Do("tap UI/Interface/PnjTexte", "wait 1");
-			Assert.Equal(149, play.Player.Energie);
-			Assert.Equal(2, play.Player.Phrase);
-			Assert.Contains("button UI/Interface/PnjInput/SubmitBtn", play.Screen);
+				play.Do("tap UI/Interface/PnjTexte", "wait 1");
+				Assert.Equal(149, play.Player.Energie);
+				Assert.Equal(2, play.Player.Phrase);
+				Assert.Contains("button UI/Interface/PnjInput/SubmitBtn", play.Screen);
+			}
 		}
+		finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
 	}
 
 	[Fact]
@@ -174,8 +184,9 @@ public class StoryTests
 		{
 			play.Do("wait 3", "tap UI/Interface/PnjTexte", "wait 1");
 			Assert.True(Fader.Instance.alpha > 0);
-			play.Do("wait 3");
+			play.Do("tap UI/Interface/PnjTexte", "wait 3"); // a tap during the fade goes nowhere
 			Assert.Equal(2, play.Player.Chapitre);
+			Assert.Equal(149, play.Player.Energie);
 			Assert.Contains("PopupNewChapitre/Text: " + ChangeChapitre.ChapitreTitre(2), play.Screen);
 			Assert.Contains("panel UI/PanelFBConnect in", play.Screen);
 			string printed = play.Printed();
