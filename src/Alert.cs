@@ -25,7 +25,10 @@ public class Alert : MonoBehaviour{
 	
 	public static Alert GetInstance(){
 		if(Instance == null){
-			Instance = new Alert();
+			Instance = FindObjectOfType<Alert>();
+		}
+		if(Instance == null){
+			Instance = new GameObject("Alert").AddComponent<Alert>();
         }
 		return Instance;
 	}

@@ -38,6 +38,7 @@ public class ChangeChapitre: MonoBehaviour
 		}
 		, delegate ()
 		{
+			Alert.GetInstance().Display(delegate () { }, i18n.GetInstance().getTranslation("ERROR_CONNEXION_SERVER"));
 		});
 	}
 

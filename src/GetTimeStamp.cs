@@ -54,12 +54,12 @@ public class GetTimeStamp : MonoBehaviour
 	
 	public IEnumerator GetServerTime(GetTimeStamp.CallbackEventHandler c)
 	{
-		callback = c;
-		
 		Debug.LogWarning("GetServerTime");
 		
 		GetWWWCrypt.GetInstance().POST(url,new SortedDictionary<string, string>(),delegate (SortedDictionary<string, string> SD)
 		{
+			// Set at the reply, so each request calls back its own caller.
+			callback = c;
 			CallbackGetServerTime(SD);
 		},
 		delegate ()

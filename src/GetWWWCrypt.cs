@@ -88,7 +88,7 @@ public class GetWWWCrypt : MonoBehaviour
 		if(www.text.Length > 409600)
 		{
 			Debug.LogWarning("RETURN WWW 409600 " + www.text.Length);
-			yield return true;
+			yield break;
 		}
 		
 		// check for errors

@@ -34,6 +34,7 @@ public class HistoireDB {
 
         if (str != "{}") {
             Rows.Clear();
+            arrKeys.Clear();
         }
 
         for (int i = 0; i < nb; i++) {

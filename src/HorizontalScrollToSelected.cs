@@ -57,6 +57,9 @@ public class HorizontalScrollToSelected : MonoBehaviour {
 		m_SelectedRectTransform = selected.GetComponent<RectTransform>();
 		
 		float maxWidth = m_ContentRectTransform.rect.width - m_RectTransform.rect.width;
+		// Content no wider than the view has nothing to scroll.
+		if(maxWidth <= 0)
+			return;
 		
 		float SelectedPosition = m_SelectedRectTransform.localPosition.x - m_SelectedRectTransform.rect.width / 2;
 		float ScrollPosition = m_ScrollRect.normalizedPosition.x * maxWidth;

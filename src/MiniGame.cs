@@ -39,7 +39,7 @@ public class MiniGame : MonoBehaviour {
 	
 	public static MiniGame GetInstance() {
 		if(Instance == null) {
-			Instance = new MiniGame();
+			Instance = FindObjectOfType<MiniGame>();
 			}
 		
 		return Instance;
@@ -61,6 +61,7 @@ public class MiniGame : MonoBehaviour {
 				Panel.GetComponent<TweenUIPosition>().PlayForward();
 				EventSystem.current.SetSelectedGameObject(StartBtn);
 			}else{
+				BackButton.GetInstance().Unregister(Close);
 				Pastille.GetComponent<Pastille>().SetBadge(0);
 				for(int i=0;i<PastillePointer.GetInstance().pastille.Length;i++){
 					PastillePointer.GetInstance().pastille[i].GetComponent<Pastille>().Refresh();

@@ -25,7 +25,10 @@ public class SaveParrain : MonoBehaviour {
 		wwwC.POST(this.urlSaveParrain, oDico, (SD) => {
 			Callback(SD);
             
-        }, () => {});
+        }, () => {
+            // Nothing was saved, so the reloaded scene offers the code again.
+            Alert.GetInstance().Display(() => { Application.LoadLevelAsync("Main"); }, i18n.GetInstance().getTranslation("ERROR_CONNEXION_SERVER"));
+        });
 
 	}
 

@@ -26,7 +26,7 @@ public class Screenshot : MonoBehaviour
     {
         if (Instance == null)
         {
-            Instance = new Screenshot();
+            Instance = FindObjectOfType<Screenshot>();
         }
 
         return Instance;
@@ -35,8 +35,7 @@ public class Screenshot : MonoBehaviour
 
     public void ExecuteNoViralPic(string texte = "texte par defaut")
     {
-        // viralpic is never set back to true in this class, so later Execute calls also skip the
-        // ViralPic overlay.
+        // Execute sets viralpic back to true, so only this share skips the ViralPic overlay.
         viralpic = false;
         Debug.Log("execute screen");
         // Calls made while a share runs are dropped. The flag clears only after the coroutine's
@@ -58,6 +57,7 @@ public class Screenshot : MonoBehaviour
         Debug.Log("execute screen");
         if (screenInProgress == false)
         {
+            viralpic = true;
             MyGameAnalytics.GetInstance().TrackProgress("Screenshot");
             StartCoroutine("screenAndShareAndroid", texte);
             screenInProgress = true;

@@ -27,7 +27,7 @@ public class SecretStoryBtn : MonoBehaviour
 			
 			Banque.purchase(productId);
 		}, delegate(){
-			
+			Alert.GetInstance().Display(delegate(){}, i18n.GetInstance().getTranslation("ERROR_CONNEXION_SERVER"));
 		});
 	}
 

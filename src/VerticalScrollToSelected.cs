@@ -53,6 +53,9 @@ public class VerticalScrollToSelected : MonoBehaviour
         Vector3 diff = m_RectTransform.localPosition - m_SelectedRectTransform.localPosition;
 
         float maxHeight = m_ContentRectTransform.rect.height - m_RectTransform.rect.height;
+        // Content no taller than the view has nothing to scroll.
+        if (maxHeight <= 0)
+            return;
 
         float selectedPosition = m_ContentRectTransform.rect.height - diff.y;
         // Current scroll offset in pixels, e.g. a normalized y of 0.5 with maxHeight 400 gives

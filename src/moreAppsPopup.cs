@@ -52,6 +52,9 @@ public class MoreAppsPopup : MonoBehaviour {
 	private IEnumerator GetImg(WWW www)
 	{
 		yield return www;
+		if (www.error != null) {
+			yield break;
+		}
 
 		Texture2D texture = www.texture;
 		// Rescaled to 1200x627 before the sprite is built from its full size.
