@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -17,8 +18,8 @@ public class StoryTests
 	[Fact]
 	public void ADialogueTypesOutPlacesItsArtAndTheSecondTapSpendsEnergyAndGoesOn()
 	{
-		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
-		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE"); // a phone whose decimal separator is a comma
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a phone whose decimal separator is a comma
 		try
 		{
 			using (Play play = new Play())
@@ -47,7 +48,7 @@ public class StoryTests
 				Assert.Contains("button UI/Interface/PnjInput/SubmitBtn", play.Screen);
 			}
 		}
-		finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+		finally { CultureInfo.CurrentCulture = culture; }
 	}
 
 	[Fact]
