@@ -100,9 +100,8 @@ public class GetWWWCrypt : MonoBehaviour
 			SortedDictionary<string, string> copy = new SortedDictionary<string, string>();
 			JSONNode jsonDATA = JSON.Parse(www.text);
 			string checksum_raw = "";
-			foreach(string d1 in jsonDATA.Keys)
+			foreach(string key in jsonDATA.Keys)
 			{
-				string key = d1;
 				if(key != "checksum")
 				{
 					checksum_raw = checksum_raw + key + "=" + jsonDATA[key].Value + "&";

@@ -29,9 +29,9 @@ public class MyPlayerPrefs {
     {
         // Splitting an empty stored list yields one empty string, so a fresh install gets a ""
         // entry.
-        foreach (string s2 in PlayerPrefs.GetString("keylist", "").Split(new char[] { ','}))
+        foreach (string entry in PlayerPrefs.GetString("keylist", "").Split(new char[] { ','}))
         {
-            KeyList.Add(s2);
+            KeyList.Add(entry);
         }
     }
 
@@ -40,9 +40,9 @@ public class MyPlayerPrefs {
         // Only the entry with this exact type is removed, but the stored value is deleted either
         // way.
         KeyList.Remove(key + "|" + type);
-        string[] saveFile2 = new string[KeyList.Count];
-        KeyList.CopyTo(saveFile2);
-        string sKeyList = string.Join(",", saveFile2);
+        string[] arr = new string[KeyList.Count];
+        KeyList.CopyTo(arr);
+        string sKeyList = string.Join(",", arr);
 
         PlayerPrefs.SetString("keylist", sKeyList);
 
@@ -65,8 +65,8 @@ public class MyPlayerPrefs {
         KeyList.Add(k + "|" + type);
         string[] arr = new string[KeyList.Count];
         KeyList.CopyTo(arr);
-        string secondProfileName = string.Join(",", arr);
-        PlayerPrefs.SetString("keylist", secondProfileName);
+        string sKeyList = string.Join(",", arr);
+        PlayerPrefs.SetString("keylist", sKeyList);
     }
 
     public static int GetInt(string key, int val)

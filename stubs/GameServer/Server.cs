@@ -83,11 +83,11 @@ namespace GameServer
 				Send(ctx, 404, "text/plain", new byte[0]);
 				return;
 			}
-			// The job's fields come before the fields every request carries, which start at the last "apps".
+			// The action's own fields come before the fields every request carries, which start at the last "apps".
 			int end = form.FindLastIndex(kv => kv.Key == "apps");
-			SortedDictionary<string, string> job = new SortedDictionary<string, string>(StringComparer.Ordinal);
-			foreach (var kv in form.Take(end < 0 ? form.Count : end)) job[kv.Key] = kv.Value;
-			string raw = string.Concat(job.Select(kv => kv.Key + "=" + kv.Value + "&"));
+			SortedDictionary<string, string> fields = new SortedDictionary<string, string>(StringComparer.Ordinal);
+			foreach (var kv in form.Take(end < 0 ? form.Count : end)) fields[kv.Key] = kv.Value;
+			string raw = string.Concat(fields.Select(kv => kv.Key + "=" + kv.Value + "&"));
 			string longId;
 			if (!f.ContainsKey("checksum") || f["checksum"] != Md5(raw + Key) || !f.TryGetValue("longId", out longId))
 			{
@@ -99,7 +99,7 @@ namespace GameServer
 				p = new Player { LongId = longId, UserId = (Players.Count + 1).ToString(), Energie = StartEnergy };
 				Players[longId] = p;
 			}
-			Reply r = Action(ctx.Request.QueryString["action"] ?? "", ctx.Request.QueryString["ab_key"], job, p);
+			Reply r = Action(ctx.Request.QueryString["action"] ?? "", ctx.Request.QueryString["ab_key"], fields, p);
 			if (r == null)
 			{
 				Send(ctx, 400, "text/plain", Encoding.UTF8.GetBytes("bad request"));
