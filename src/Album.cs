@@ -91,7 +91,7 @@ public class Album: MonoBehaviour
 		}
 
 		// get list of all gain images
-		Sprite[] SpriteGallery = (Sprite[])Resources.LoadAll<Sprite>("GAIN/");
+		Sprite[] SpriteGallery = Resources.LoadAll<Sprite>("GAIN/");
 		string[] SpriteGalleryFile = new string[SpriteGallery.Length];
 		for (int i = 0; i < SpriteGalleryFile.Length; i++)
 		{
@@ -120,7 +120,7 @@ public class Album: MonoBehaviour
 				desc_gain_image = HGFInstance.hashImagesGainsConditionDesc[gain_image_name];
 			}
 
-			GameObject instanceAlbumItemGO = Instantiate(prefabItemAlbum) as GameObject;
+			GameObject instanceAlbumItemGO = Instantiate(prefabItemAlbum);
 			instanceAlbumItemGO.transform.Find("Image").gameObject.GetComponent<Image>().sprite = curSprite;
 			instanceAlbumItemGO.transform.Find("Title").GetComponent<Text>().text = key_gain_image;
 			instanceAlbumItemGO.transform.Find("Desc").GetComponent<Text>().text = desc_gain_image;
@@ -131,7 +131,7 @@ public class Album: MonoBehaviour
 
 		}
 
-		InstanceAlbumViralGO = Instantiate(prefabAlbumViral) as GameObject;
+		InstanceAlbumViralGO = Instantiate(prefabAlbumViral);
 		InstanceAlbumViralGO.transform.parent = AlbumPopupGrid.transform;
 		InstanceAlbumViralGO.transform.localScale = Vector3.one;
 
@@ -142,13 +142,13 @@ public class Album: MonoBehaviour
 			Nav = arrAlbumItems[i].transform.Find("Image/Loupe").GetComponent<Button>().navigation;
 			if (i > 0)
 			{
-				Nav.selectOnLeft = (Selectable)arrAlbumItems[i - 1].transform.Find("Image/Loupe").gameObject.GetComponent<Button>();
+				Nav.selectOnLeft = arrAlbumItems[i - 1].transform.Find("Image/Loupe").gameObject.GetComponent<Button>();
 			}
 			if (i < HGFInstance.arrImagesGains.Count - 1)
 			{
-				Nav.selectOnRight = (Selectable)arrAlbumItems[i + 1].transform.Find("Image/Loupe").gameObject.GetComponent<Button>();
+				Nav.selectOnRight = arrAlbumItems[i + 1].transform.Find("Image/Loupe").gameObject.GetComponent<Button>();
 			}
-			Nav.selectOnUp = (Selectable)AlbumPopupGrid.transform.parent.parent.Find("CloseBtn").gameObject.GetComponent<Button>();
+			Nav.selectOnUp = AlbumPopupGrid.transform.parent.parent.Find("CloseBtn").gameObject.GetComponent<Button>();
 			arrAlbumItems[i].transform.Find("Image/Loupe").GetComponent<Button>().navigation = Nav;
 			ColorBlock colors = arrAlbumItems[i].transform.Find("Image/Loupe").GetComponent<Button>().colors;
 			colors.highlightedColor = Config.GetInstance().HighlightedButtonColor;
@@ -157,11 +157,11 @@ public class Album: MonoBehaviour
 			Nav = arrAlbumItems[i].transform.Find("ShareBtn").GetComponent<Button>().navigation;
 			if (i > 0)
 			{
-				Nav.selectOnLeft = (Selectable)arrAlbumItems[i - 1].transform.Find("ShareBtn").gameObject.GetComponent<Button>();
+				Nav.selectOnLeft = arrAlbumItems[i - 1].transform.Find("ShareBtn").gameObject.GetComponent<Button>();
 			}
 			if (i < HGFInstance.arrImagesGains.Count - 1)
 			{
-				Nav.selectOnRight = (Selectable)arrAlbumItems[i + 1].transform.Find("ShareBtn").gameObject.GetComponent<Button>();
+				Nav.selectOnRight = arrAlbumItems[i + 1].transform.Find("ShareBtn").gameObject.GetComponent<Button>();
 			}
 			arrAlbumItems[i].transform.Find("ShareBtn").GetComponent<Button>().navigation = Nav;
 			colors = arrAlbumItems[i].transform.Find("ShareBtn").GetComponent<Button>().colors;
@@ -178,7 +178,7 @@ public class Album: MonoBehaviour
 		}
 		Navigation Nav2;
 		Nav2 = AlbumPopupGrid.transform.parent.parent.Find("CloseBtn").gameObject.GetComponent<Button>().navigation;
-		Nav2.selectOnDown = (Selectable)arrAlbumItems[0].transform.Find("Image/Loupe").GetComponent<Button>();
+		Nav2.selectOnDown = arrAlbumItems[0].transform.Find("Image/Loupe").GetComponent<Button>();
 		AlbumPopupGrid.transform.parent.parent.Find("CloseBtn").gameObject.GetComponent<Button>().navigation = Nav2;
 
 		GameObject input = InstanceAlbumViralGO.transform.Find("InputField").gameObject;
@@ -186,33 +186,33 @@ public class Album: MonoBehaviour
 		GameObject shareRefBtn = InstanceAlbumViralGO.transform.Find("ShareBtn").gameObject;
 
 		Navigation myNav = input.GetComponent<InputField>().navigation;
-		myNav.selectOnUp = (Selectable)AlbumPopupGrid.transform.parent.parent.Find("CloseBtn").gameObject.GetComponent<Button>();
-		myNav.selectOnLeft = (Selectable)arrAlbumItems[HGFInstance.arrImagesGains.Count - 1].transform.Find("Image/Loupe").GetComponent<Button>();
+		myNav.selectOnUp = AlbumPopupGrid.transform.parent.parent.Find("CloseBtn").gameObject.GetComponent<Button>();
+		myNav.selectOnLeft = arrAlbumItems[HGFInstance.arrImagesGains.Count - 1].transform.Find("Image/Loupe").GetComponent<Button>();
 		input.GetComponent<InputField>().navigation = myNav;
 
 		Nav2 = arrAlbumItems[HGFInstance.arrImagesGains.Count - 1].transform.Find("Image/Loupe").GetComponent<Button>().navigation;
-		Nav2.selectOnRight = (Selectable)input.GetComponent<InputField>();
+		Nav2.selectOnRight = input.GetComponent<InputField>();
 		arrAlbumItems[HGFInstance.arrImagesGains.Count - 1].transform.Find("Image/Loupe").GetComponent<Button>().navigation = Nav2;
 		ColorBlock colors2 = input.GetComponent<InputField>().colors;
 		colors2.highlightedColor = Config.GetInstance().HighlightedButtonColor;
 		input.GetComponent<InputField>().colors = colors2;
 
 		myNav = sendBtn.GetComponent<Button>().navigation;
-		myNav.selectOnUp = (Selectable)AlbumPopupGrid.transform.parent.parent.Find("CloseBtn").gameObject.GetComponent<Button>();
+		myNav.selectOnUp = AlbumPopupGrid.transform.parent.parent.Find("CloseBtn").gameObject.GetComponent<Button>();
 		sendBtn.GetComponent<Button>().navigation = myNav;
 		colors2 = sendBtn.GetComponent<Button>().colors;
 		colors2.highlightedColor = Config.GetInstance().HighlightedButtonColor;
 		sendBtn.GetComponent<Button>().colors = colors2;
 
 		myNav = shareRefBtn.GetComponent<Button>().navigation;
-		myNav.selectOnLeft = (Selectable)arrAlbumItems[HGFInstance.arrImagesGains.Count - 1].transform.Find("ShareBtn").GetComponent<Button>();
+		myNav.selectOnLeft = arrAlbumItems[HGFInstance.arrImagesGains.Count - 1].transform.Find("ShareBtn").GetComponent<Button>();
 		shareRefBtn.GetComponent<Button>().navigation = myNav;
 		colors2 = shareRefBtn.GetComponent<Button>().colors;
 		colors2.highlightedColor = Config.GetInstance().HighlightedButtonColor;
 		shareRefBtn.GetComponent<Button>().colors = colors2;
 
 		Nav2 = arrAlbumItems[HGFInstance.arrImagesGains.Count - 1].transform.Find("ShareBtn").GetComponent<Button>().navigation;
-		Nav2.selectOnRight = (Selectable)shareRefBtn.GetComponent<Button>();
+		Nav2.selectOnRight = shareRefBtn.GetComponent<Button>();
 		arrAlbumItems[HGFInstance.arrImagesGains.Count - 1].transform.Find("ShareBtn").GetComponent<Button>().navigation = Nav2;
 
 		LoadImageGain();

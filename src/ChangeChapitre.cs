@@ -79,7 +79,7 @@ public class ChangeChapitre: MonoBehaviour
 
 		GameObject[] arrGameObjects = new GameObject[chapitre+1];
 		for ( int i = 1; i <= chapitre; i++) {
-			go = Instantiate(prefabChoixChapitreBtn) as GameObject;
+			go = Instantiate(prefabChoixChapitreBtn);
 			go.GetComponentInChildren<Text>().text = ChapitreTitre(i);
 			go.GetComponent<ChangeChapitreBtn>().chapter = i;
 			go.GetComponent<ChangeChapitreBtn>().callback = DisplayConfirm;
@@ -116,7 +116,7 @@ public class ChangeChapitre: MonoBehaviour
 		
 		
 		for ( int i = chapitre+1; i <= Config.GetInstance().ChapitreMax; i++) {
-			go = Instantiate(prefabChoixChapitreBtn) as GameObject;
+			go = Instantiate(prefabChoixChapitreBtn);
 			go.GetComponentInChildren<Text>().text = ChapitreTitre(i);
 			go.GetComponent<ChangeChapitreBtn>().chapter = i;
 			go.GetComponent<ChangeChapitreBtn>().callback = AlertChapterNotAvailable;

@@ -56,7 +56,7 @@ public class Calque : MonoBehaviour {
 			}
 		}
 		
-		GameObject newGO = (GameObject)Instantiate (original);
+		GameObject newGO = Instantiate (original);
 		
 		if (isZoom) {
 			newGO.transform.localScale = new Vector3(1.5f, 1.5f , 1);
