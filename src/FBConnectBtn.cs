@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using Facebook.Unity;
 
 
-using System.Collections;
 using System.Collections.Generic;
 public class FBConnectBtn : MonoBehaviour {
 	private bool OninitCompleteYet;

@@ -206,7 +206,7 @@ public class Screenshot : MonoBehaviour
         GameObject.Destroy(texture);
 
         // Each capture overwrites the same file in persistentDataPath.
-        var dir = System.IO.Path.Combine(Application.persistentDataPath, "myImage.png");;
+        var dir = System.IO.Path.Combine(Application.persistentDataPath, "myImage.png");
 
         System.IO.File.WriteAllBytes(dir, bytes);
         completionHandler(dir);

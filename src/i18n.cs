@@ -6,7 +6,7 @@ public class i18n{
     {
         if (Instance == null)
         {
-            Instance = new i18n();;
+            Instance = new i18n();
             Debug.Log("Default lang " + Application.systemLanguage.ToString());
             Debug.Log("Saved lang " + Instance.GetSavedLangue());
             Instance.setLang(Instance.GetSavedLangue());
