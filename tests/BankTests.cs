@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// Jobs 11 to 17: energy, bank and offers; then their rules.
+/// Energy, bank and offers; then their rules.
 public class BankTests
 {
 	/// The current language's text for a key. (The paying store that tests plug in is PayingStore, in Play.cs.)

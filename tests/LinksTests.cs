@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// Jobs 26 to 33: sound and vibration, news, rater, screenshot, back key, badges, links, invite friends.
+/// Sound and vibration, news, rater, screenshot, back key, badges, links, invite friends.
 public class LinksTests
 {
 	static int Count(string s, string part) { return s.Split(part).Length - 1; }

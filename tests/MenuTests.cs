@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// Jobs 18 to 25: the menu's features through the Main scene and the server; then the rules they rest on.
+/// The menu's features through the Main scene and the server; then the rules they rest on.
 public class MenuTests
 {
 	const string Grid = "UI/PanelAlbumPopup/ScrollView/Grid/";

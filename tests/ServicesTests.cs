@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// Jobs 34 to 42: services and device; then their rules.
+/// Services and device; then their rules.
 public class ServicesTests
 {
 	static int Count(string s, string what) { return Regex.Matches(s, Regex.Escape(what)).Count; }

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// Jobs 1 and 2: the launch reaches Main, and the session starts with the server.
+/// The launch reaches Main, and the session starts with the server.
 public class StartTests
 {
 	[Fact]

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// Jobs 3 to 10: each screen type of the server's story, played through the Main scene; then the rules they rest on.
+/// Each screen type of the server's story, played through the Main scene; then the rules they rest on.
 public class StoryTests
 {
 	static HistoireGoogleFU Story { get { return HistoireGoogleFU.GetInstance(); } }
