@@ -29,7 +29,7 @@ namespace SimpleJSON
 		}
 
 		/// The i-th item of an array, or a missing node.
-		public JSONNode this[int i] { get { return new JSONNode(i >= 0 && i < Count ? e[i] : default(JsonElement)); } }
+		public JSONNode this[int i] { get { return new JSONNode(e.ValueKind == JsonValueKind.Array && i >= 0 && i < e.GetArrayLength() ? e[i] : default(JsonElement)); } }
 
 		public IEnumerable<string> Keys { get { return e.ValueKind == JsonValueKind.Object ? e.EnumerateObject().Select(p => p.Name).ToList() : new List<string>(); } }
 		public int Count { get { return e.ValueKind == JsonValueKind.Array ? e.GetArrayLength() : e.ValueKind == JsonValueKind.Object ? e.EnumerateObject().Count() : 0; } }
